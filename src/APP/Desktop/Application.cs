@@ -21,7 +21,7 @@ namespace APP.Desktop
         internal Application()
         {
             // Set the data members.
-            this.SOLVETRA_Version_String = Versioning.VersionInformation.FullVersion;
+            this.EFB_Version_String = Versioning.VersionInformation.FullVersion;
 
         }
 

@@ -6,8 +6,6 @@ using System.Windows.Forms;
 using _Common.Survey.ApplicationData;
 using _Common.Survey.MainForm;
 using _Common.Survey.Methods;
-using _Common.Survey.MobileForms;
-using _Common.Function;
 using System.Data.SqlServerCe;
 
 namespace _Common.Survey
@@ -759,7 +757,7 @@ namespace _Common.Survey
                     DataRow[] readings = dtable.Select();
                     // The output order of readings is decided entirely by this comparer, not by
                     // the order of rows in the table.
-                    System.Array.Sort(readings, new DataRowComparers.OBSReadingsSortComparer(this));
+                    System.Array.Sort(readings, new Methods.DataRowComparers.OBSReadingsSortComparer(this));
 
 
                     for (int i = 0; i < readings.Length; i++)

@@ -755,7 +755,7 @@ namespace _Common.Survey
             // only the last character is tried, which does not parse.
             if (this.FormatMethods.IntTryParse(chain_name.Substring(j), out i) && sChainPrefix.Length > 0)
             {
-                SqlCeResultSet chainReader = this.Data.ChainNames.CreateResultSet("IDX_Prefix", sChainPrefix);
+                SqlCeResultSet chainReader = this.Data.ChainNames.CreateResultSet("IDX_Prefix", new object[] { sChainPrefix });
                 if (chainReader != null)
                 {
                     if (chainReader.Read())
@@ -802,7 +802,7 @@ namespace _Common.Survey
             }
             if (this.FormatMethods.IntTryParse(point_name.Substring(j), out i) && sPtPrefix.Length > 0)
             {
-                SqlCeResultSet ptReader = this.Data.PointNames.CreateResultSet("IDX_Prefix", sPtPrefix);
+                SqlCeResultSet ptReader = this.Data.PointNames.CreateResultSet("IDX_Prefix", new object[] { sPtPrefix });
                 if (ptReader != null)
                 {
                     if (ptReader.Read())
@@ -913,7 +913,7 @@ namespace _Common.Survey
             // The range lookup passes the lower and upper keys, prefix plus suffix, as two key
             // arrays.
             if (all_pts)
-                dataReader = this.Data.PointList.CreateDataReader("IDX_Prefix", prefix);
+                dataReader = this.Data.PointList.CreateDataReader("IDX_Prefix", new object[] { prefix });
             else if (one_pt)
                 dataReader = this.Data.PointList.CreateDataReader("IDX_PrefixAndSuffix", prefix, pt1);
             else if (a_range)

@@ -126,7 +126,6 @@ namespace _Common.Survey
         #region Power management object variables...
 
 
-        private PowerManager pwrMngr;
         /// <summary>
         /// True between an SD00 record and its SD01 record.
         /// </summary>

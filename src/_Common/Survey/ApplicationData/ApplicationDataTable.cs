@@ -245,7 +245,7 @@ namespace _Common.Survey.ApplicationData
                 return CreateResultSet(index_name, null, null);
         }
 
-        internal SqlCeResultSet CreateResultSet(string index_name, object[] match_data)
+        internal SqlCeResultSet CreateResultSet(string index_name, params object[] match_data)
         {
             return CreateResultSet(index_name, match_data, null);
         }
@@ -348,7 +348,7 @@ namespace _Common.Survey.ApplicationData
                 return CreateDataReader(index_name, null, null);
         }
 
-        internal SqlCeDataReader CreateDataReader(string index_name, object[] match_data)
+        internal SqlCeDataReader CreateDataReader(string index_name, params object[] match_data)
         {
             return CreateDataReader(index_name, match_data, null);
         }

@@ -2060,7 +2060,7 @@ namespace _Common.Survey.Methods
                 }
                 
                 // get prefix of each, keep track of last highest number
-                SqlCeResultSet rstbl = App.Data.ChainNames.CreateResultSet("IDX_Prefix", prefix);
+                SqlCeResultSet rstbl = App.Data.ChainNames.CreateResultSet("IDX_Prefix", new object[] { prefix });
                 if (rstbl != null)
                 {
                     if (rstbl.Read())
@@ -2120,7 +2120,7 @@ namespace _Common.Survey.Methods
                 }
 
                 // get prefix of each, keep track of last highest number
-                SqlCeResultSet rstbl = App.Data.PointNames.CreateResultSet("IDX_Prefix", prefix);
+                SqlCeResultSet rstbl = App.Data.PointNames.CreateResultSet("IDX_Prefix", new object[] { prefix });
                 if (rstbl != null)
                 {
                     if (rstbl.Read())

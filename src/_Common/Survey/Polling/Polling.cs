@@ -374,7 +374,7 @@ namespace _Common.Survey.Polling
         private void InitializeComponents()
         {
             //Initialize COM port
-            string xpath = "/SOLVETRAMetaData/HandheldForms/Calibration/";
+            string xpath = "/EFBMetaData/HandheldForms/Calibration/";
             // The make and model names are placed inside single-quoted XPath literals, so a name
             // containing an apostrophe would break the selection.
             xpath += "Make[@name='" + App.TS_Make + "']/Model[@name='" + App.TS_Model + "']";

@@ -4,15 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using _Common.Math;
-using _Survey.FieldMethods;
-using _Survey.Microdrill;
-using _Survey.Project;
-using _Survey.Equipment;
-using _Survey.FileMethods;
-using _Survey.FormatMethods;
-using nsDataAccess;
-using PocketTools;
 
 namespace _Common.Survey.MainForm.MobileControls
 {

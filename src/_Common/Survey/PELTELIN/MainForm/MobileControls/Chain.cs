@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Data.SqlServerCe;
 using System.Xml;
 
-using _Application = Survey.PELTELIN.Application;
 using _Common.Survey.PELTELIN.MainForm.MobileControls;
 
 namespace _Common.Survey.PELTELIN.MainForm.MobileControls
@@ -1268,7 +1267,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 			SqlCeResultSet tmp;
 			try
 			{
-				tmp = this.App.Data.ChainNames.CreateResultSet("IDX_Prefix", chain_prefix);
+				tmp = this.App.Data.ChainNames.CreateResultSet("IDX_Prefix", new object[] { chain_prefix });
 				if (tmp != null)
 				{
 					if (tmp.Read())
@@ -1355,7 +1354,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 
 			chain_name = chain_name.Trim();
 
-			SqlCeDataReader rec = App.Data.Chains.CreateDataReader("IDX_Name", chain_name);
+			SqlCeDataReader rec = App.Data.Chains.CreateDataReader("IDX_Name", new object[] { chain_name });
 			if (App.Data.Read(rec))
 			{
 				id = App.Data.Chains.GetString(rec, "ID");
@@ -1384,7 +1383,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 				if (prefix.Trim() == "")
 					return true;
 
-				SqlCeDataReader rec = App.Data.Chains.CreateDataReader("IDX_PointPrefix", prefix);
+				SqlCeDataReader rec = App.Data.Chains.CreateDataReader("IDX_PointPrefix", new object[] { prefix });
 				if (rec != null)
 				{
 					while (rec.Read())

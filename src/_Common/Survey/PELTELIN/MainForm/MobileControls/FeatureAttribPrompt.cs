@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Data.SqlServerCe;
 
-using SurveyClasses;
 using _Common.Survey.MainForm.MobileControls;
 
 namespace _Common.Survey.PELTELIN.MainForm.MobileControls

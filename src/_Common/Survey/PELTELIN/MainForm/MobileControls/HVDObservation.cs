@@ -1904,7 +1904,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 		/// </summary>
 		protected void RepetitionCheck(bool called_by_pointname, bool missing_values)
 		{
-			SqlCeDataReader dr_pt = App.Data.PointList.CreateDataReader("IDX_PointName", txtPointName.Text);
+			SqlCeDataReader dr_pt = App.Data.PointList.CreateDataReader("IDX_PointName", new object[] { txtPointName.Text });
 			if (!App.Data.Read(dr_pt)) { return; }
 			int check_pt_id = App.Data.PointList.GetInt32(dr_pt, "ID");
 			App.Data.CloseAndDispose(dr_pt);
@@ -2157,7 +2157,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 			int setup_pt_id = App.Data.Setups.GetInt32(dr_setup, "Point_ID");
 			App.Data.CloseAndDispose(dr_setup);
 
-			SqlCeDataReader dr_pt = App.Data.PointList.CreateDataReader("IDX_PointName", txtPointName.Text);
+			SqlCeDataReader dr_pt = App.Data.PointList.CreateDataReader("IDX_PointName", new object[] { txtPointName.Text });
 			if (!App.Data.Read(dr_pt)) { return; }
 			int check_pt_id = App.Data.PointList.GetInt32(dr_pt, "ID");
 			App.Data.CloseAndDispose(dr_pt);
@@ -2371,7 +2371,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 			if (dt == "") { missing_values = true; }
 			if (tg == "") { missing_values = true; }
 
-			SqlCeDataReader dr_pt = App.Data.PointList.CreateDataReader("IDX_PointName", pt_name);
+			SqlCeDataReader dr_pt = App.Data.PointList.CreateDataReader("IDX_PointName", new object[] { pt_name });
 			if (!App.Data.Read(dr_pt)) { return; }
 			int act_pt_id = App.Data.PointList.GetInt32(dr_pt, "ID");
 			App.Data.CloseAndDispose(dr_pt);

@@ -24,6 +24,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
         protected TextBox txtRodD;
 
         internal string LoadedLevelTestID = "";
+        protected _Application App;
 
         internal LevelTest(_Application app) : base(app)
         {

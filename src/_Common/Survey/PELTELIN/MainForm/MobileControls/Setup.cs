@@ -3,7 +3,6 @@ using System.Text;
 using System.Windows.Forms;
 using System.Data.SqlServerCe;
 
-using _Common.Helpers;
 
 namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 {

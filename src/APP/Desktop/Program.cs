@@ -1,0 +1,32 @@
+using System;
+using System.IO;
+using System.Xml;
+
+namespace APP.Desktop
+{
+    /// <summary>
+    /// Starts the desktop field book.
+    /// </summary>
+    internal static class Program
+    {
+        [STAThread]
+        static void Main()
+        {
+            System.Windows.Forms.Application.EnableVisualStyles();
+            System.Windows.Forms.Application.Run(Start());
+        }
+
+        /// <summary>
+        /// Creates the application object with its version and settings, and the main form that
+        /// all three MainForm fields point at.
+        /// </summary>
+        internal static MainForm.MainForm Start()
+        {
+            Application app = new Application();
+            app.EFB_Version_String = Versioning.VersionInformation.FullVersion;
+            app.Settings_XML = new XmlDocument();
+            app.Settings_XML.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EFB_Settings.xml"));
+            return new MainForm.MainForm(app);
+        }
+    }
+}
