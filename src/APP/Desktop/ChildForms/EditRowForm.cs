@@ -1,6 +1,5 @@
 using APP.Desktop.MainForm.Data;
 using _Common.Survey;
-using _Common.Helpers;
 using System;
 using System.Drawing;
 using System.ComponentModel;

@@ -570,7 +570,7 @@ namespace APP.Desktop.Forms
             try
             {
                 //path to xml file
-                string xmlPath = Application.StartupPath;
+                string xmlPath = System.Windows.Forms.Application.StartupPath;
                 xmlPath += "\\EFB_Settings.xml";
                 XmlDocument xmldoc = new XmlDocument();
                 xmldoc.Load(xmlPath);
