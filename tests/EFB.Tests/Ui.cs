@@ -148,6 +148,31 @@ namespace EFB.Tests
             get { return (APP.Desktop.Application)typeof(_Common.Survey.PELTELIN.MainForm._MainForm).GetField("App", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Form); }
         }
 
+        /// <summary>
+        /// The text of a named field of the current hand-held screen.
+        /// </summary>
+        internal static string Text(string field)
+        {
+            return Run(delegate
+            {
+                object screen = Form.CurrentMobileControl;
+                for (Type type = screen.GetType(); type != null; type = type.BaseType)
+                {
+                    FieldInfo info = type.GetField(field, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
+                    if (info != null) return ((Control)info.GetValue(screen)).Text;
+                }
+                throw new ArgumentException(field);
+            });
+        }
+
+        /// <summary>
+        /// The name under which the current hand-held screen was shown.
+        /// </summary>
+        internal static string Screen
+        {
+            get { return Run(() => Form.CurrentMobileControlName); }
+        }
+
         private static IEnumerable<Form> Cast(this FormCollection forms)
         {
             foreach (Form form in forms) yield return form;
