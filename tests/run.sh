@@ -4,11 +4,15 @@
 set -e
 cd "$(dirname "$0")/.."
 dotnet build tests/EFB.Tests/EFB.Tests.csproj -c Release -nologo -v q
+# The stand-in instrument's pty shim (stubs/instrument), preloaded into the test run below.
+mkdir -p stubs/instrument/bin && gcc -shared -fPIC -o stubs/instrument/bin/ptyshim.so stubs/instrument/ptyshim.c -ldl
 if [ -z "$DISPLAY" ]; then
-    Xvfb :97 -screen 0 1280x1024x24 >/dev/null 2>&1 &
+    DISPLAY_NUMBER=97
+    while [ -e /tmp/.X$DISPLAY_NUMBER-lock ]; do DISPLAY_NUMBER=$((DISPLAY_NUMBER + 1)); done
+    Xvfb :$DISPLAY_NUMBER -screen 0 1280x1024x24 >/dev/null 2>&1 &
     XVFB_PID=$!
     trap 'kill $XVFB_PID' EXIT
-    export DISPLAY=:97
+    export DISPLAY=:$DISPLAY_NUMBER
     sleep 2
 fi
 export MONO_IOMAP=all
@@ -18,7 +22,7 @@ cp "$(dotnet nuget locals global-packages -l | sed 's/^[^ ]* //')"/xunit.runner.
 # The field books the tests make go to a home folder of their own.
 export HOME="$(mktemp -d)"
 set +e
-mono "$BIN/xunit.console.exe" "$BIN/EFB.Tests.dll" -noappdomain -parallel none -xml "$HOME/result.xml"
+LD_PRELOAD="$PWD/stubs/instrument/bin/ptyshim.so" mono "$BIN/xunit.console.exe" "$BIN/EFB.Tests.dll" -noappdomain -parallel none -xml "$HOME/result.xml"
 set -e
 python3 - "$HOME/result.xml" <<'PY'
 import os, sys, xml.etree.ElementTree as ET

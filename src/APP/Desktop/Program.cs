@@ -9,6 +9,11 @@ namespace APP.Desktop
     /// </summary>
     internal static class Program
     {
+        /// <summary>
+        /// The application object Start built; the desktop forms read its settings.
+        /// </summary>
+        internal static Application App;
+
         [STAThread]
         static void Main()
         {
@@ -22,7 +27,7 @@ namespace APP.Desktop
         /// </summary>
         internal static MainForm.MainForm Start()
         {
-            Application app = new Application();
+            Application app = App = new Application();
             app.EFB_Version_String = Versioning.VersionInformation.FullVersion;
             app.Settings_XML = new XmlDocument();
             app.Settings_XML.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EFB_Settings.xml"));

@@ -100,7 +100,7 @@ namespace _Common.Survey
                 // The unit string is read once here and passed down to the setup, observation and
                 // SO/SOR writers.
                 segment_id = Data.Segments.GetString(Header, "ID");
-                WriteRemarksRecords(Data.Setups.TableID, segment_id, sw);
+                WriteRemarksRecords(Data.Segments.TableID, segment_id, sw);
                 WriteCalibrationRecords(segment_id, segment_unit, sw);
                 WriteChainRecords(segment_id, segment_unit, sw);
                 WritePrefixRecords(sw);

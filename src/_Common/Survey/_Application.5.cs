@@ -531,7 +531,7 @@ namespace _Common.Survey
                                 string logStatus = this.Data.Remarks.GetString(remarksReader, "RecordStatus");
                                 bool oD99 = this.Data.Remarks.GetBoolean(remarksReader, "OD99");
 
-                                LandXMLDoc.CreateRemarksNode(obsLandXml_xpath, logDate, logStatus, "Observations", oD99, logComment);
+                                LandXMLDoc.CreateRemarksNode(obsLandXml_xpath, logDate, logStatus, this.Data.Observations.TableID, oD99, logComment);
                                 this.PBar_Increment();
                             }
                             this.Data.CloseAndDispose(remarksReader);
@@ -549,7 +549,7 @@ namespace _Common.Survey
                                 string logStatus = this.Data.Remarks.GetString(remarksReader, "RecordStatus");
                                 bool oD99 = this.Data.Remarks.GetBoolean(remarksReader, "OD99");
 
-                                LandXMLDoc.CreateRemarksNode(obsLandXml_xpath, logDate, logStatus, "ObservationReadings", oD99, logComment);
+                                LandXMLDoc.CreateRemarksNode(obsLandXml_xpath, logDate, logStatus, this.Data.ObservationReadings.TableID, oD99, logComment);
                                 this.PBar_Increment();
                             }
                             this.Data.CloseAndDispose(remarksReader);

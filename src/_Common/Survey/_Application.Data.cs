@@ -932,12 +932,12 @@ namespace _Common.Survey
 					{
 						bAddCgPnts = true;
 
-						// Units stored on the segment take priority. If they are empty, the first
-						// control point's "M" gives METRIC, and anything else gives ENGLISH.
+						// Units stored on the segment take priority. If they are empty, the control
+						// point file's "M" gives METRIC, and anything else gives ENGLISH.
 						if (sUnits.Length == 0)
 						{
 							sUnits = "ENGLISH";
-							switch (Data.ControlPoints.GetString(drCP, "Units"))
+							switch (Data.ControlPointFiles.GetString(drCTLFile, "Units"))
 							{
 								case "F":
 									sUnits = "ENGLISH";
@@ -951,11 +951,11 @@ namespace _Common.Survey
 							}
 						}
 
-						// The placeholder name "Untitled" is replaced by the first control point's
+						// The placeholder name "Untitled" is replaced by the control point file's
 						// project name.
 						if (sProjectName == "Untitled")
 						{
-							sProjectName = Data.ControlPoints.GetString(drCP, "ProjectName");
+							sProjectName = Data.ControlPointFiles.GetString(drCTLFile, "ProjectName");
 						}
 
 						Data.CloseAndDispose(drCP);

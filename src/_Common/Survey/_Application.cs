@@ -337,8 +337,8 @@ namespace _Common.Survey
                     if (System.Windows.Forms.MessageBox.Show(msg, "OBS Chain List Errors", System.Windows.Forms.MessageBoxButtons.YesNoCancel, System.Windows.Forms.MessageBoxIcon.Warning, System.Windows.Forms.MessageBoxDefaultButton.Button1) == System.Windows.Forms.DialogResult.Yes)
                     {
                         System.Diagnostics.ProcessStartInfo psi = new System.Diagnostics.ProcessStartInfo();
-                        psi.FileName = @"C:\Windows\notepad.exe";
-                        psi.Arguments = problem_chain_list;
+                        psi.FileName = this.Settings_XML.SelectSingleNode("/EFBMetaData/EFBPForm/DefaultSettings/TextEditor").InnerText;
+                        psi.Arguments = problem_chain_list.Replace('\\', System.IO.Path.DirectorySeparatorChar);
                         System.Diagnostics.Process.Start(psi);
                     }
                 }

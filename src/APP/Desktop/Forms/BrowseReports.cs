@@ -609,11 +609,11 @@ namespace APP.Desktop.Forms
 			if(selection != 777)
 			{
 				ProcessStartInfo p_startInfo = new ProcessStartInfo();
-				p_startInfo.FileName = @"C:\Windows\notepad.exe";
+				p_startInfo.FileName = Program.App.Settings_XML.SelectSingleNode("/EFBMetaData/EFBPForm/DefaultSettings/TextEditor").InnerText;
 				// The path is quoted so that folders or project names containing spaces reach the
 				// editor as one argument. The value "" (a file that did not exist) is still passed
 				// when this runs through a link label.
-				p_startInfo.Arguments = "\"" + this.file_paths[selection].ToString() + "\"";
+				p_startInfo.Arguments = "\"" + this.file_paths[selection].ToString().Replace('\\', System.IO.Path.DirectorySeparatorChar) + "\"";
 				Process.Start(p_startInfo);
 			}
 		}

@@ -112,7 +112,7 @@ namespace APP.Desktop.Forms
             string hstFile_path = null;
             try
             {
-                hstFile_path = folder_path + "\\" + project_name + ".hst";
+                hstFile_path = folder_path + "\\" + project_name + ".HST";
                 if (File.Exists(hstFile_path))
                 {
                     OpenFileNotepad(hstFile_path);
@@ -203,6 +203,7 @@ namespace APP.Desktop.Forms
             observation_section += t_o_c;
             toc += t_o_c;
             toc += this.CreateANALYSISSection();
+            section_number = 1;
             t_o_c = this.BuildTOCString(".GEN", "Preliminary Analysis (.GEN)", this.chkGEN.Checked, 2, ref section_number);
             analysis_section += t_o_c;
             toc += t_o_c;
@@ -609,8 +610,8 @@ namespace APP.Desktop.Forms
         {
             ProcessStartInfo processStartInfo = new ProcessStartInfo
             {
-                FileName = "C:\\Windows\\notepad.exe",
-                Arguments = target_file
+                FileName = Program.App.Settings_XML.SelectSingleNode("/EFBMetaData/EFBPForm/DefaultSettings/TextEditor").InnerText,
+                Arguments = target_file.Replace('\\', System.IO.Path.DirectorySeparatorChar)
             };
             Process.Start(processStartInfo);
         }

@@ -27,6 +27,7 @@ namespace APP.Desktop.MainForm
             mnuFileNew.Click += delegate { RunCommand(OpenUntitled); };
             mnuFileOpen.Click += delegate { RunCommand(OpenEFB); };
             mnuFileSaveAs.Click += delegate { if (EFB_Filepath != "") RunCommand(SaveAsEFB); };
+            SetImportExportMenuEvents();
             mnuFileExit.Click += delegate { Close(); };
         }
 

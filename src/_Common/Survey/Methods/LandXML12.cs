@@ -1862,7 +1862,7 @@ namespace _Common.Survey.Methods
                                 // Unlike the other remark loaders, timestamp and status are set
                                 // even when empty.
                                 App.Data.Remarks.SetDateTime(rec, "TimeStamp", timestamp);
-                                App.Data.Remarks.SetString(rec, "recordStatus", record_status);
+                                App.Data.Remarks.SetString(rec, "RecordStatus", record_status);
                                 App.Data.Remarks.SetBoolean(rec, "OD99", OD99);
 
                                 rstbl.Insert(rec, DbInsertOptions.PositionOnInsertedRow);

@@ -55,6 +55,11 @@ namespace _Common.Survey.Polling
         private bool ClearToMeasure = false;
         private bool READY = false;
         private int TIMEOUT_COUNT = 0;
+        /// <summary>
+        /// Mono never raises SerialPort.DataReceived, so there timer_Tick hands pending input to
+        /// COM1_DataReceived with these arguments. Their constructor is internal.
+        /// </summary>
+        private static readonly SerialDataReceivedEventArgs CharsArgs = (SerialDataReceivedEventArgs)Activator.CreateInstance(typeof(SerialDataReceivedEventArgs), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new object[] { SerialData.Chars }, null);
         #endregion
 
         #region Suported Variables
@@ -480,6 +485,9 @@ namespace _Common.Survey.Polling
             string function = "Clean-up timer tick.";
             try
             {
+                // Under Mono the pending input is read here, a line per call, on the UI thread.
+                while (Type.GetType("Mono.Runtime") != null && COM1.IsOpen && WaitingForData && !READY && COM1.BytesToRead > 0)
+                    COM1_DataReceived(COM1, CharsArgs);
                 //Cancel recieved from form, or ready for processing
                 Polling_TIMEOUT_COUNTER();
                 function = "Timer Tick: " + TIMEOUT_COUNT.ToString() + " READY = " + READY.ToString();
@@ -562,7 +570,8 @@ namespace _Common.Survey.Polling
 
         private void COM1_DataReceived(object sender, SerialDataReceivedEventArgs e)
         {
-            // The serial port raises DataReceived on a worker thread whenever bytes arrive. Data
+            // The serial port raises DataReceived on a worker thread whenever bytes arrive (under
+            // Mono, which never raises it, timer_Tick calls this on the UI thread instead). Data
             // that arrives before a shot has been requested, or after a reading has been accepted,
             // is ignored here.
             if (!WaitingForData)

@@ -38,6 +38,8 @@ namespace APP.Desktop.MainForm.Data
             test_time.Interval = 1;
             test_time.Tick +=new EventHandler(test_time_Tick);
             test_time.Start();
+            // Mono makes the rows again when the grid is first shown, dropping their styles.
+            dgv.DataBindingComplete += delegate { SetAllStyles(); };
         }
 
         void test_time_Tick(object sender, EventArgs e)

@@ -1,0 +1,221 @@
+using System;
+using System.Data.SqlServerCe;
+using System.IO;
+using System.Windows.Forms;
+
+namespace APP.Desktop.MainForm
+{
+    /// <summary>
+    /// The File menu's import and export of OBS, CTL and LandXML 1.2 files. Each menu item asks
+    /// for the path, then calls the command that takes it.
+    /// </summary>
+    internal partial class MainForm
+    {
+        #region Menu Methods
+
+        /// <summary>
+        /// Wires the import and export items; the merges and exports need an open field book.
+        /// </summary>
+        private void SetImportExportMenuEvents()
+        {
+            mnuFileImportOBS.Click += delegate { RunCommand(ImportOBS); };
+            mnuFileMergeOBS.Click += delegate { if (EFB_Filepath != "") RunCommand(delegate { RunFileCommand(GetFileOpen(GetFolder(OBS_Filepath), "obs"), MergeOBS); }); };
+            mnuFileExportOBS.Click += delegate { if (EFB_Filepath != "") RunCommand(delegate { RunFileCommand(GetFileSaveAs(GetFolder(OBS_Filepath), "obs"), ExportOBS); }); };
+            mnuFileImportCTL.Click += delegate { RunCommand(delegate { RunFileCommand(GetFileOpen(GetFolder(CTL_Filepath), "ctl"), ImportCTL); }); };
+            mnuFileMergeCTL.Click += delegate { if (EFB_Filepath != "") RunCommand(delegate { RunFileCommand(GetFileOpen(GetFolder(CTL_Filepath), "ctl"), MergeCTL); }); };
+            mnuFileExportCTL.Click += delegate { if (EFB_Filepath != "") RunCommand(delegate { RunFileCommand(GetFileSaveAs(GetFolder(CTL_Filepath), "ctl"), ExportCTL); }); };
+            mnuFileImportLandXML.Click += delegate { RunCommand(delegate { RunFileCommand(GetFileOpen(GetFolder(XML_Filepath), "xml"), ImportLandXML); }); };
+            mnuFileMergeLandXML.Click += delegate { if (EFB_Filepath != "") RunCommand(delegate { RunFileCommand(GetFileOpen(GetFolder(XML_Filepath), "xml"), MergeLandXML); }); };
+            mnuFileExportLandXML.Click += delegate { if (EFB_Filepath != "") RunCommand(delegate { RunFileCommand(GetFileSaveAs(GetFolder(XML_Filepath), "xml"), ExportLandXML); }); };
+        }
+
+        /// <summary>
+        /// Runs a file command on the chosen path; "" means the dialog was cancelled.
+        /// </summary>
+        private void RunFileCommand(string filepath, Action<string> command)
+        {
+            if (filepath != "") command(filepath);
+        }
+
+        /// <summary>
+        /// The folder of the last file of a kind, else the user's EFB folder.
+        /// </summary>
+        private string GetFolder(string last_filepath)
+        {
+            if (last_filepath != "") return Path.GetDirectoryName(last_filepath);
+            return App.Data.GetPersonalFolderPath();
+        }
+
+        #endregion
+
+        #region OBS
+
+        /// <summary>
+        /// Offers the OBS files of the last folder; when none is picked there, the file dialog.
+        /// </summary>
+        internal void ImportOBS()
+        {
+            string folder = GetFolder(OBS_Filepath);
+            string filepath = "";
+            if (Directory.Exists(folder))
+            {
+                using (Forms.SelectObs select_obs = new Forms.SelectObs(folder))
+                {
+                    select_obs.ShowDialog(this);
+                    if (select_obs.obs_file != null) filepath = Path.Combine(folder, select_obs.obs_file);
+                }
+            }
+            if (filepath == "") filepath = GetFileOpen(folder, "obs");
+            if (filepath == "") return;
+            ImportOBS(filepath);
+        }
+
+        /// <summary>
+        /// Reads an OBS file into a new field book, whose observation tables are emptied first.
+        /// </summary>
+        internal void ImportOBS(string filepath)
+        {
+            OBS_Filepath = filepath;
+            OpenUntitled();
+            App.Data.ClearOBSTables();
+            App.ReadOBS(filepath, false);
+            ShowImportedRecords();
+        }
+
+        /// <summary>
+        /// Reads an OBS file into the open field book; only blank segment fields are filled.
+        /// </summary>
+        internal void MergeOBS(string filepath)
+        {
+            OBS_Filepath = filepath;
+            App.ReadOBS(filepath, true);
+            ShowImportedRecords();
+        }
+
+        /// <summary>
+        /// Writes the open field book as an OBS file, replacing the file.
+        /// </summary>
+        internal void ExportOBS(string filepath)
+        {
+            OBS_Filepath = filepath;
+            App.WriteOBS(filepath);
+        }
+
+        #endregion
+
+        #region CTL
+
+        /// <summary>
+        /// Replaces the control points of the open field book (a new one if none is open) with
+        /// those of a .ctl or .xyz file.
+        /// </summary>
+        internal void ImportCTL(string filepath)
+        {
+            CTL_Filepath = filepath;
+            if (EFB_Filepath == "") OpenUntitled();
+            App.Data.ClearCTLTables();
+            App.ReadCTL(filepath, false);
+            ShowImportedRecords();
+        }
+
+        /// <summary>
+        /// Adds the control points of a .ctl or .xyz file to the open field book.
+        /// </summary>
+        internal void MergeCTL(string filepath)
+        {
+            CTL_Filepath = filepath;
+            App.ReadCTL(filepath, true);
+            ShowImportedRecords();
+        }
+
+        /// <summary>
+        /// Writes the control points as a CTL file, replacing the file.
+        /// </summary>
+        internal void ExportCTL(string filepath)
+        {
+            CTL_Filepath = filepath;
+            App.WriteCTL(filepath);
+        }
+
+        #endregion
+
+        #region LandXML
+
+        /// <summary>
+        /// Reads a LandXML 1.2 file into a new field book, emptied first of its observation and
+        /// control tables.
+        /// </summary>
+        internal void ImportLandXML(string filepath)
+        {
+            XML_Filepath = filepath;
+            OpenUntitled();
+            App.Data.ClearOBSTables();
+            App.Data.ClearCTLTables();
+            RunLandXML(delegate { App.OpenLandXML12(filepath, false); });
+            ShowImportedRecords();
+        }
+
+        /// <summary>
+        /// Reads a LandXML 1.2 file into the open field book; only blank segment fields are filled.
+        /// </summary>
+        internal void MergeLandXML(string filepath)
+        {
+            XML_Filepath = filepath;
+            RunLandXML(delegate { App.OpenLandXML12(filepath, true); });
+            ShowImportedRecords();
+        }
+
+        /// <summary>
+        /// Writes the open field book as a LandXML 1.2 file.
+        /// </summary>
+        internal void ExportLandXML(string filepath)
+        {
+            XML_Filepath = filepath;
+            RunLandXML(delegate { App.OutputToLandXML(filepath); });
+        }
+
+        /// <summary>
+        /// The LandXML methods catch nothing: a failure is shown here, and the progress bar they
+        /// leave up is taken down, which enables the form again.
+        /// </summary>
+        private void RunLandXML(MethodInvoker command)
+        {
+            try
+            {
+                command();
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
+            finally
+            {
+                CurrentMobileControl.HideProgressBar();
+                App.PBar = null;
+            }
+        }
+
+        #endregion
+
+        #region Interface
+
+        /// <summary>
+        /// After an import: finds the control point file again (the readers clear the active ids),
+        /// rebuilds the pages and returns to the Switchboard.
+        /// </summary>
+        private void ShowImportedRecords()
+        {
+            SqlCeDataReader reader = App.Data.ControlPointFiles.CreatePrimaryDataReader();
+            if (App.Data.Read(reader)) App.ActiveCTLFileID = App.Data.ControlPointFiles.GetString(reader, "ID");
+            App.Data.CloseAndDispose(reader);
+
+            App.OBSBookmark = -1;
+            App.TapingBookmark = -1;
+            ClearAllMobileControls();
+            LoadInterface();
+            ShowMobileControl("Switchboard", true);
+        }
+
+        #endregion
+    }
+}
