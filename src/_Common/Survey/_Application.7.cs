@@ -167,10 +167,9 @@ namespace _Common.Survey
                                 if (Data.Remarks.GetBoolean(dr_remark, "OD99") == false)
                                 {
                                     remarkid_data = Data.Remarks.GetString(dr_remark, "ID");
-                                    remarkid_tag = obs_string + @",RemarkID=" + remarkid_data;
-                                    // Reading remark tags use the observation tag, not the reading
-                                    // tag, so two readings of one observation give remark tags
-                                    // that differ only by RemarkID.
+                                    // A reading remark's tag names the reading as its ObservationID,
+                                    // as the remark screen's save adds it.
+                                    remarkid_tag = @"Observation:ObservationID=" + read_id + @",RemarkID=" + remarkid_data;
                                     OBSPages.Add(remarkid_tag);
                                 }
                             }

@@ -166,6 +166,8 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 		{
 			base.ClearComment();
 			this.ObservationComment = "";
+			// A cleared page holds no reading: keys 9 and 0 take a new one, not "Already Recorded".
+			this.LoadedReadingID = "";
 		}
 
 		internal override void Activate(bool set_focus)
