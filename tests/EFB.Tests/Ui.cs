@@ -82,6 +82,12 @@ namespace EFB.Tests
         {
             Run(delegate
             {
+                // Focus moves when the X server says so: wait for it as a user would.
+                for (int i = 0; i < 50 && Focused(Form) == null; i++)
+                {
+                    Thread.Sleep(10);
+                    System.Windows.Forms.Application.DoEvents();
+                }
                 foreach (char key in keys)
                 {
                     KeyPressEventArgs e = new KeyPressEventArgs(key);

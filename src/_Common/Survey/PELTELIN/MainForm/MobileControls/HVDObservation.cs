@@ -166,8 +166,10 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 		{
 			base.ClearComment();
 			this.ObservationComment = "";
-			// A cleared page holds no reading: keys 9 and 0 take a new one, not "Already Recorded".
+			// A cleared page holds no reading: keys 9 and 0 take a new one, not "Already Recorded",
+			// and its angles can be typed again.
 			this.LoadedReadingID = "";
+			this.PageModifyEnabled = false;
 		}
 
 		internal override void Activate(bool set_focus)
