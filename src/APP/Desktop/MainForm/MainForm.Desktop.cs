@@ -144,11 +144,9 @@ namespace APP.Desktop.MainForm
             App.GetIdTagTypeAndList(item_tag, out id_tag_type, out id_tag_list);
             string remark_id = App.GetIdTagValue(item_tag, "RemarkID");
             string record_tag = "";
+            bool shown = false;
 
-            bool page_loading = PageLoading;
-            PageLoading = true;
-            Control focused = GetFocusedControl(panHandHeldView);
-            try
+            FillDesktopView(delegate
             {
                 switch (id_tag_type)
                 {
@@ -200,13 +198,9 @@ namespace APP.Desktop.MainForm
                     default:
                         return;
                 }
-            }
-            finally
-            {
-                PageLoading = page_loading;
-                // A view filled on show takes the focus, which stays on the hand-held screen.
-                if (focused != null) focused.Focus();
-            }
+                shown = true;
+            });
+            if (!shown) return;
 
             CurrentIdTag = record_tag;
             SetSelectedTreeNode(record_tag);
@@ -219,16 +213,28 @@ namespace APP.Desktop.MainForm
         {
             LoadDesktopInterface();
 
-            bool page_loading = PageLoading;
-            PageLoading = true;
-            Control focused = GetFocusedControl(panHandHeldView);
-            try
+            FillDesktopView(delegate
             {
                 if (CurrentDesktopControl == DesktopCalibrationControl) DesktopCalibrationControl.ReloadCalibration();
                 else if (CurrentDesktopControl == DesktopObservationControl) DesktopObservationControl.ReloadObservation();
                 else if (CurrentDesktopControl == DesktopChainControl) DesktopChainControl.ReloadChain();
                 else if (CurrentDesktopControl == DesktopControlPointControl) DesktopControlPointControl.ReloadControlPoint();
                 else if (CurrentDesktopControl == DesktopControlPointFileControl) DesktopControlPointFileControl.ReloadControlPointFile();
+            });
+        }
+
+        /// <summary>
+        /// Fills a detail view with PageLoading held, so the hand-held screen is not switched
+        /// away; a view filled on show takes the focus, which goes back to the hand-held screen.
+        /// </summary>
+        private void FillDesktopView(MethodInvoker fill)
+        {
+            bool page_loading = PageLoading;
+            PageLoading = true;
+            Control focused = GetFocusedControl(panHandHeldView);
+            try
+            {
+                fill();
             }
             finally
             {

@@ -1,5 +1,4 @@
 using System;
-using System.Data.SqlServerCe;
 using System.IO;
 using System.Windows.Forms;
 
@@ -79,7 +78,7 @@ namespace APP.Desktop.MainForm
             OpenUntitled();
             App.Data.ClearOBSTables();
             App.ReadOBS(filepath, false);
-            ShowImportedRecords();
+            ShowFieldBookPages();
         }
 
         /// <summary>
@@ -89,7 +88,7 @@ namespace APP.Desktop.MainForm
         {
             OBS_Filepath = filepath;
             App.ReadOBS(filepath, true);
-            ShowImportedRecords();
+            ShowFieldBookPages();
         }
 
         /// <summary>
@@ -115,7 +114,7 @@ namespace APP.Desktop.MainForm
             if (EFB_Filepath == "") OpenUntitled();
             App.Data.ClearCTLTables();
             App.ReadCTL(filepath, false);
-            ShowImportedRecords();
+            ShowFieldBookPages();
         }
 
         /// <summary>
@@ -125,7 +124,7 @@ namespace APP.Desktop.MainForm
         {
             CTL_Filepath = filepath;
             App.ReadCTL(filepath, true);
-            ShowImportedRecords();
+            ShowFieldBookPages();
         }
 
         /// <summary>
@@ -152,7 +151,7 @@ namespace APP.Desktop.MainForm
             App.Data.ClearOBSTables();
             App.Data.ClearCTLTables();
             RunLandXML(delegate { App.OpenLandXML12(filepath, false); });
-            ShowImportedRecords();
+            ShowFieldBookPages();
         }
 
         /// <summary>
@@ -162,7 +161,7 @@ namespace APP.Desktop.MainForm
         {
             XML_Filepath = filepath;
             RunLandXML(delegate { App.OpenLandXML12(filepath, true); });
-            ShowImportedRecords();
+            ShowFieldBookPages();
         }
 
         /// <summary>
@@ -193,27 +192,6 @@ namespace APP.Desktop.MainForm
                 CurrentMobileControl.HideProgressBar();
                 App.PBar = null;
             }
-        }
-
-        #endregion
-
-        #region Interface
-
-        /// <summary>
-        /// After an import: finds the control point file again (the readers clear the active ids),
-        /// rebuilds the pages and returns to the Switchboard.
-        /// </summary>
-        private void ShowImportedRecords()
-        {
-            SqlCeDataReader reader = App.Data.ControlPointFiles.CreatePrimaryDataReader();
-            if (App.Data.Read(reader)) App.ActiveCTLFileID = App.Data.ControlPointFiles.GetString(reader, "ID");
-            App.Data.CloseAndDispose(reader);
-
-            App.OBSBookmark = -1;
-            App.TapingBookmark = -1;
-            ClearAllMobileControls();
-            LoadInterface();
-            ShowMobileControl("Switchboard", true);
         }
 
         #endregion

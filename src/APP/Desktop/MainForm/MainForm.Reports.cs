@@ -49,6 +49,7 @@ namespace APP.Desktop.MainForm
             string project_name = "";
             SqlCeDataReader reader = App.Data.Segments.CreatePrimaryDataReader(App.ActiveSegmentID);
             if (App.Data.Read(reader)) project_name = App.Data.Segments.GetString(reader, "ProjectName");
+            App.Data.CloseAndDispose(reader);
 
             if (manuscript) return new Forms.ManuscriptAssembly(folder, project_name);
             return new Forms.BrowseReports(folder, project_name);

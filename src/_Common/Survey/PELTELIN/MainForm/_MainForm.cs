@@ -439,14 +439,16 @@ namespace _Common.Survey.PELTELIN.MainForm
         }
 
         /// <summary>
-        /// Recovers the active segment's taping calibration and control point file, rebuilds the
-        /// pages and returns to the Switchboard.
+        /// Recovers the first segment's taping calibration, which decides the pages LoadOBSPages
+        /// builds, then shows the book's pages.
         /// </summary>
         private void ShowOpenedFieldBook()
         {
-            App.LoadOBSPages();
             App.TapingCalibrationID = "";
-            SqlCeDataReader reader = App.Data.Calibrations.CreateDataReader("IDX_Segment_ID", App.ActiveSegmentID);
+            SqlCeDataReader reader = App.Data.Segments.CreatePrimaryDataReader();
+            if (App.Data.Read(reader)) App.ActiveSegmentID = App.Data.Segments.GetString(reader, "ID");
+            App.Data.CloseAndDispose(reader);
+            reader = App.Data.Calibrations.CreateDataReader("IDX_Segment_ID", App.ActiveSegmentID);
             while (App.Data.Read(reader))
             {
                 if (App.Data.Calibrations.GetString(reader, "Make") == "TAPING")
@@ -456,7 +458,17 @@ namespace _Common.Survey.PELTELIN.MainForm
                 }
             }
             App.Data.CloseAndDispose(reader);
-            reader = App.Data.ControlPointFiles.CreatePrimaryDataReader();
+            SetFieldViewTitle("EFB - " + Path.GetFileName(EFB_Filepath));
+            ShowFieldBookPages();
+        }
+
+        /// <summary>
+        /// After a field book is opened or read into: finds the control point file again (the
+        /// readers clear the active ids), rebuilds the pages and returns to the Switchboard.
+        /// </summary>
+        protected void ShowFieldBookPages()
+        {
+            SqlCeDataReader reader = App.Data.ControlPointFiles.CreatePrimaryDataReader();
             if (App.Data.Read(reader)) App.ActiveCTLFileID = App.Data.ControlPointFiles.GetString(reader, "ID");
             App.Data.CloseAndDispose(reader);
 
@@ -464,7 +476,6 @@ namespace _Common.Survey.PELTELIN.MainForm
             App.TapingBookmark = -1;
             ClearAllMobileControls();
             LoadInterface();
-            SetFieldViewTitle("EFB - " + Path.GetFileName(EFB_Filepath));
             ShowMobileControl("Switchboard", true);
         }
 
