@@ -60,14 +60,14 @@ namespace APP.Desktop.MainForm
                     while (App.Data.Read(dr_setup))
                     {
                         string setup_id = App.Data.Setups.GetString(dr_setup, "ID");
-                        string setup_name = "Setup " + GetPointName(App.Data.Setups.GetString(dr_setup, "Point_ID"));
+                        string setup_name = "Setup " + App.Data.PointList.GetPrimaryString(App.Data.Setups.GetString(dr_setup, "Point_ID"), "PointName");
                         TreeNode setup_node = AddTreeNode(calibration_node, setup_type + ":SetupID=" + setup_id, setup_name, App.Data.Setups.GetBoolean(dr_setup, "Deleted"), App.Data.Setups.GetBoolean(dr_setup, "Modified"), SetupNames, SetupTags);
 
                         SqlCeDataReader dr_observation = App.Data.Observations.CreateDataReader("IDX_Setup_ID", setup_id);
                         while (App.Data.Read(dr_observation))
                         {
                             string observation_id = App.Data.Observations.GetString(dr_observation, "ID");
-                            string observation_name = GetPointName(App.Data.Observations.GetString(dr_observation, "Point_ID"));
+                            string observation_name = App.Data.PointList.GetPrimaryString(App.Data.Observations.GetString(dr_observation, "Point_ID"), "PointName");
                             AddTreeNode(setup_node, "Observation:ObservationID=" + observation_id, observation_name, App.Data.Observations.GetBoolean(dr_observation, "Deleted"), App.Data.Observations.GetBoolean(dr_observation, "Modified"), ObservationNames, ObservationTags);
                         }
                     }
@@ -85,7 +85,7 @@ namespace APP.Desktop.MainForm
                 SqlCeDataReader dr_control_point = App.Data.ControlPoints.CreatePrimaryDataReader();
                 while (App.Data.Read(dr_control_point))
                 {
-                    string control_point_name = GetPointName(App.Data.ControlPoints.GetString(dr_control_point, "Point_ID"));
+                    string control_point_name = App.Data.PointList.GetPrimaryString(App.Data.ControlPoints.GetString(dr_control_point, "Point_ID"), "PointName");
                     AddTreeNode(control_points_node, "ControlPoint:ControlPointID=" + App.Data.ControlPoints.GetString(dr_control_point, "ID"), control_point_name, false, false, ControlPointNames, ControlPointTags);
                 }
 
@@ -120,18 +120,6 @@ namespace APP.Desktop.MainForm
         }
 
         /// <summary>
-        /// The name of a point list entry, or "" when there is none.
-        /// </summary>
-        private string GetPointName(string point_id)
-        {
-            string point_name = "";
-            SqlCeDataReader reader = App.Data.PointList.CreatePrimaryDataReader(point_id);
-            if (App.Data.Read(reader)) point_name = App.Data.PointList.GetString(reader, "PointName");
-            App.Data.CloseAndDispose(reader);
-            return point_name;
-        }
-
-        /// <summary>
         /// Shows the detail view of the record an id tag names, filled from the field book, and
         /// selects the record in the tree. The hand-held screen stays as it is while the view
         /// fills. Tags of records without a view (segment, setup, taping) clear the view; tags of
@@ -161,7 +149,7 @@ namespace APP.Desktop.MainForm
                         if (App.GetIdTagValueAsInt(item_tag, "ObservationID") <= 0) return;
                         string observation_id = App.GetIdTagValue(item_tag, "ObservationID");
                         // The remark screen names a reading's remark by the reading's id.
-                        if (remark_id != "") observation_id = GetReadingObservationID(observation_id);
+                        if (remark_id != "") observation_id = App.Data.ObservationReadings.GetPrimaryString(observation_id, "Observation_ID");
                         if (observation_id == "") return;
                         record_tag = "Observation:ObservationID=" + observation_id;
                         ShowDesktopControl(DesktopObservationControl);
@@ -256,18 +244,6 @@ namespace APP.Desktop.MainForm
             if (desktop_control == null) return;
             desktop_control.Visible = true;
             desktop_control.BringToFront();
-        }
-
-        /// <summary>
-        /// The observation a reading belongs to, or "" when the reading is not found.
-        /// </summary>
-        private string GetReadingObservationID(string reading_id)
-        {
-            string observation_id = "";
-            SqlCeDataReader reader = App.Data.ObservationReadings.CreatePrimaryDataReader(reading_id);
-            if (App.Data.Read(reader)) observation_id = App.Data.ObservationReadings.GetString(reader, "Observation_ID");
-            App.Data.CloseAndDispose(reader);
-            return observation_id;
         }
 
         /// <summary>

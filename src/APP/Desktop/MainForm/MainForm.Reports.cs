@@ -1,5 +1,4 @@
 using System;
-using System.Data.SqlServerCe;
 using System.IO;
 using System.Windows.Forms;
 
@@ -46,10 +45,7 @@ namespace APP.Desktop.MainForm
         internal Form CreateReportForm(bool manuscript)
         {
             string folder = Path.GetDirectoryName(EFB_Filepath);
-            string project_name = "";
-            SqlCeDataReader reader = App.Data.Segments.CreatePrimaryDataReader(App.ActiveSegmentID);
-            if (App.Data.Read(reader)) project_name = App.Data.Segments.GetString(reader, "ProjectName");
-            App.Data.CloseAndDispose(reader);
+            string project_name = App.Data.Segments.GetPrimaryString(App.ActiveSegmentID, "ProjectName");
 
             if (manuscript) return new Forms.ManuscriptAssembly(folder, project_name);
             return new Forms.BrowseReports(folder, project_name);

@@ -309,6 +309,18 @@ namespace _Common.Survey.ApplicationData
         }
 
         /// <summary>
+        /// One column of the row with the given ID as text, or "" when there is no such row.
+        /// </summary>
+        internal string GetPrimaryString(string pkey_id, string col_name)
+        {
+            string value = "";
+            SqlCeDataReader reader = CreatePrimaryDataReader(pkey_id);
+            if (App.Data.Read(reader)) value = GetString(reader, col_name);
+            App.Data.CloseAndDispose(reader);
+            return value;
+        }
+
+        /// <summary>
         /// This reads the named index without a range.
         /// </summary>
         internal SqlCeDataReader CreateDataReader(string index_name)

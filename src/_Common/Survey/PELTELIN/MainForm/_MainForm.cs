@@ -291,11 +291,7 @@ namespace _Common.Survey.PELTELIN.MainForm
             App.ActiveRemarkRefParentTable = App.Data.Observations.TableID;
             App.ActiveRemarkRefParentID = observation_id;
 
-            string reading_type = "";
-            SqlCeDataReader reader = App.Data.ObservationReadings.CreatePrimaryDataReader(reading_id);
-            if (App.Data.Read(reader)) reading_type = App.Data.ObservationReadings.GetString(reader, "Type");
-            App.Data.CloseAndDispose(reader);
-
+            string reading_type = App.Data.ObservationReadings.GetPrimaryString(reading_id, "Type");
             if (reading_type.StartsWith("S") || reading_type.StartsWith("O") || reading_type.StartsWith("R"))
             {
                 HHSORObservationControl.PageLoad(reading_id);

@@ -4,8 +4,6 @@ using System;
 using System.Data.SqlServerCe;
 using System.Windows.Forms;
 
-using _Common.Survey.ApplicationData;
-
 #endregion
 
 namespace _Common.Survey.PELTELIN.MainForm.MobileControls
@@ -237,8 +235,8 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 			}
 			App.Data.CloseAndDispose(dr_reading);
 
-			string point_id = ReadValue(App.Data.Observations, observation_id, "Point_ID");
-			LoadPoint(ReadValue(App.Data.PointList, point_id, "PointName"), ReadValue(App.Data.Observations, observation_id, "Setup_ID"));
+			string point_id = App.Data.Observations.GetPrimaryString(observation_id, "Point_ID");
+			LoadPoint(App.Data.PointList.GetPrimaryString(point_id, "PointName"), App.Data.Observations.GetPrimaryString(observation_id, "Setup_ID"));
 			LoadedReadingID = reading_id;
 		}
 
@@ -371,23 +369,11 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 		#region Lookups
 
 		/// <summary>
-		/// Returns one column of the row with the given ID, or "" when there is no such row.
-		/// </summary>
-		private string ReadValue(ApplicationDataTable table, string id, string column_name)
-		{
-			string value = "";
-			SqlCeDataReader reader = table.CreatePrimaryDataReader(id);
-			if (App.Data.Read(reader)) { value = table.GetString(reader, column_name); }
-			App.Data.CloseAndDispose(reader);
-			return value;
-		}
-
-		/// <summary>
 		/// Returns the name of the point a setup stands on, or "".
 		/// </summary>
 		private string SetupPointName(string setup_id)
 		{
-			return ReadValue(App.Data.PointList, ReadValue(App.Data.Setups, setup_id, "Point_ID"), "PointName");
+			return App.Data.PointList.GetPrimaryString(App.Data.Setups.GetPrimaryString(setup_id, "Point_ID"), "PointName");
 		}
 
 		#endregion
