@@ -35,6 +35,15 @@ namespace EFB.Tests
             return values;
         }
 
+        /// <summary>
+        /// Whether a control or one inside it shows the text.
+        /// </summary>
+        private static bool Shows(Control parent, string text)
+        {
+            foreach (Control control in parent.Controls) if (control.Text == text || Shows(control, text)) return true;
+            return false;
+        }
+
         [Fact]
         public void ObservationTagFillsTheReadingsGridMarkingTheDeletedReading()
         {
@@ -83,6 +92,19 @@ namespace EFB.Tests
                 Assert.Equal(4, grid.Rows.Count);
                 Assert.True(Ui.Form.DesktopCalibrationControl.Visible);
             });
+        }
+
+        [Fact]
+        public void ControlPointNodeLoadsItsScreenAndAnImportRefillsTheFileView()
+        {
+            Ui.NewBook();
+            Ui.Run(() => Ui.Form.ImportCTL(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "data", "control.ctl")));
+            Select(Ui.Run(() => (string)Ui.Form.tvRecords.Nodes["ControlPointFile"].Nodes[0].Tag));
+            Assert.Equal("ControlPoint", Ui.Screen);
+            Assert.Equal("CP1", Ui.Text("txtPointName"));
+            Select("ControlPointFile");
+            Ui.Run(() => Ui.Form.ImportCTL(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "data", "points.xyz")));
+            Assert.True(Ui.Run(() => Shows(Ui.Form.DesktopControlPointFileControl, "XYZPROJ")));
         }
 
         [Fact]

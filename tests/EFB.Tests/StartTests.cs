@@ -40,6 +40,20 @@ namespace EFB.Tests
         }
 
         [Fact]
+        public void NewKeepsTheOpenUntitledBookAndForgetsItsCalibration()
+        {
+            Ui.NewBook();
+            Ui.Type("D2BB0");
+            string path = Ui.Run(() => Ui.Form.EFB_Filepath);
+            Ui.NewBook();
+            Assert.NotEqual(path, Ui.Run(() => Ui.Form.EFB_Filepath));
+            Assert.True(Ui.Run(() => Ui.App.Data.ValidateDatabase(path)));
+            Ui.Type("D4NCP\rI5.12\r0");
+            Assert.Equal("", Ui.Run(() => Ui.App.Data.Setups.GetPrimaryString("1", "ID")));
+            Ui.Run(() => Ui.Form.ShowMobileControl("Switchboard", true));
+        }
+
+        [Fact]
         public void SaveAsSwitchesToTheCopyAndOpenRefusesAForeignFile()
         {
             Ui.NewBook();
@@ -47,8 +61,14 @@ namespace EFB.Tests
             string foreign = Path.GetTempFileName();
             Ui.Run(delegate
             {
+                string path = Ui.Form.EFB_Filepath;
+                int point_id = Data.AddPoint("SA1");
+                Ui.Form.SaveAsEFB(path);
+                Assert.Equal(path, Ui.Form.EFB_Filepath);
+                Assert.Equal("SA1", Ui.App.Data.PointList.GetPrimaryString(point_id.ToString(), "PointName"));
                 Ui.Form.SaveAsEFB(copy);
                 Assert.Equal(copy, Ui.Form.EFB_Filepath);
+                Assert.Equal("SA1", Ui.App.Data.PointList.GetPrimaryString(point_id.ToString(), "PointName"));
                 Assert.True(Ui.Form.OpenEFB(copy));
                 Assert.Equal("Segment:SegmentID=" + Ui.App.ActiveSegmentID, Ui.App.OBSPages[0]);
 

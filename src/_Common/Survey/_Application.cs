@@ -192,6 +192,7 @@ namespace _Common.Survey
             ActiveCTLFileID = "-1";
             ActiveControlPointID = "-1";
             ActiveTestMode = "";
+            ActiveTestModePending = "";
 
             // Requires MainForm to be set before any import.
             this.MainForm.PreviousIdTag_Calibration = "";

@@ -78,66 +78,79 @@ namespace APP.Desktop.MainForm
             // 
             this.mnuFileNew.Name = "mnuFileNew";
             this.mnuFileNew.Text = "&New";
+            this.mnuFileNew.Click += new System.EventHandler(this.mnuFileNew_Click);
             // 
             // mnuFileOpen
             // 
             this.mnuFileOpen.Name = "mnuFileOpen";
             this.mnuFileOpen.Text = "&Open...";
+            this.mnuFileOpen.Click += new System.EventHandler(this.mnuFileOpen_Click);
             // 
             // mnuFileSaveAs
             // 
             this.mnuFileSaveAs.Name = "mnuFileSaveAs";
             this.mnuFileSaveAs.Text = "Save &As...";
+            this.mnuFileSaveAs.Click += new System.EventHandler(this.mnuFileSaveAs_Click);
             // 
             // mnuFileImportOBS
             // 
             this.mnuFileImportOBS.Name = "mnuFileImportOBS";
             this.mnuFileImportOBS.Text = "&Import OBS...";
+            this.mnuFileImportOBS.Click += new System.EventHandler(this.mnuFileImportOBS_Click);
             // 
             // mnuFileMergeOBS
             // 
             this.mnuFileMergeOBS.Name = "mnuFileMergeOBS";
             this.mnuFileMergeOBS.Text = "&Merge OBS...";
+            this.mnuFileMergeOBS.Click += new System.EventHandler(this.mnuFileMergeOBS_Click);
             // 
             // mnuFileExportOBS
             // 
             this.mnuFileExportOBS.Name = "mnuFileExportOBS";
             this.mnuFileExportOBS.Text = "Ex&port OBS...";
+            this.mnuFileExportOBS.Click += new System.EventHandler(this.mnuFileExportOBS_Click);
             // 
             // mnuFileImportCTL
             // 
             this.mnuFileImportCTL.Name = "mnuFileImportCTL";
             this.mnuFileImportCTL.Text = "Import &CTL...";
+            this.mnuFileImportCTL.Click += new System.EventHandler(this.mnuFileImportCTL_Click);
             // 
             // mnuFileMergeCTL
             // 
             this.mnuFileMergeCTL.Name = "mnuFileMergeCTL";
             this.mnuFileMergeCTL.Text = "Merge C&TL...";
+            this.mnuFileMergeCTL.Click += new System.EventHandler(this.mnuFileMergeCTL_Click);
             // 
             // mnuFileExportCTL
             // 
             this.mnuFileExportCTL.Name = "mnuFileExportCTL";
             this.mnuFileExportCTL.Text = "Export CT&L...";
+            this.mnuFileExportCTL.Click += new System.EventHandler(this.mnuFileExportCTL_Click);
             // 
             // mnuFileImportLandXML
             // 
             this.mnuFileImportLandXML.Name = "mnuFileImportLandXML";
-            this.mnuFileImportLandXML.Text = "Import Land&XML 1.2...";
+            this.mnuFileImportLandXML.Text = "Import Lan&dXML 1.2...";
+            this.mnuFileImportLandXML.Click += new System.EventHandler(this.mnuFileImportLandXML_Click);
             // 
             // mnuFileMergeLandXML
             // 
             this.mnuFileMergeLandXML.Name = "mnuFileMergeLandXML";
-            this.mnuFileMergeLandXML.Text = "Merge LandX&ML 1.2...";
+            this.mnuFileMergeLandXML.Text = "Mer&ge LandXML 1.2...";
+            this.mnuFileMergeLandXML.Click += new System.EventHandler(this.mnuFileMergeLandXML_Click);
             // 
             // mnuFileExportLandXML
             // 
             this.mnuFileExportLandXML.Name = "mnuFileExportLandXML";
             this.mnuFileExportLandXML.Text = "Export LandXML &1.2...";
+            this.mnuFileExportLandXML.Click += new System.EventHandler(this.mnuFileExportLandXML_Click);
             // 
             // mnuFileExit
             // 
             this.mnuFileExit.Name = "mnuFileExit";
             this.mnuFileExit.Text = "E&xit";
+            this.mnuFileExit.Click += new System.EventHandler(this.mnuFileExit_Click);
             // 
             // mnuReports
             // 

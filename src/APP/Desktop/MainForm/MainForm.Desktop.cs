@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Data.SqlServerCe;
 using System.Drawing;
 using System.Windows.Forms;
@@ -24,23 +23,12 @@ namespace APP.Desktop.MainForm
         #region Desktop Interface
 
         /// <summary>
-        /// Rebuilds the record lists and the tree from the open field book: calibrations with
-        /// their setups and observations, chains, and the control point file with its points.
-        /// Deleted records are red and modified ones blue, as in the grids.
+        /// Rebuilds the tree from the open field book: calibrations with their setups and
+        /// observations, chains, and the control point file with its points. Deleted records are
+        /// red and modified ones blue, as in the grids.
         /// </summary>
         internal override void LoadDesktopInterface()
         {
-            CalibrationNames = new List<string>();
-            CalibrationTags = new List<string>();
-            SetupNames = new List<string>();
-            SetupTags = new List<string>();
-            ObservationNames = new List<string>();
-            ObservationTags = new List<string>();
-            ControlPointNames = new List<string>();
-            ControlPointTags = new List<string>();
-            ChainNames = new List<string>();
-            ChainTags = new List<string>();
-
             SelectionEventsOn = false;
             tvRecords.BeginUpdate();
             tvRecords.Nodes.Clear();
@@ -52,7 +40,7 @@ namespace APP.Desktop.MainForm
                 {
                     string calibration_id = App.Data.Calibrations.GetString(dr_calibration, "ID");
                     string calibration_name = "Calibration " + calibration_id + " " + App.Data.Calibrations.GetString(dr_calibration, "Make") + " " + App.Data.Calibrations.GetString(dr_calibration, "Model");
-                    TreeNode calibration_node = AddTreeNode(calibrations_node, "Calibration:CalibrationID=" + calibration_id, calibration_name.Trim(), App.Data.Calibrations.GetBoolean(dr_calibration, "Deleted"), false, CalibrationNames, CalibrationTags);
+                    TreeNode calibration_node = AddTreeNode(calibrations_node, "Calibration:CalibrationID=" + calibration_id, calibration_name.Trim(), App.Data.Calibrations.GetBoolean(dr_calibration, "Deleted"), false);
 
                     // Setups of the taping calibration take the taping tag, as on the hand-held side.
                     string setup_type = calibration_id == App.TapingCalibrationID ? "Taping" : "Setup";
@@ -61,14 +49,14 @@ namespace APP.Desktop.MainForm
                     {
                         string setup_id = App.Data.Setups.GetString(dr_setup, "ID");
                         string setup_name = "Setup " + App.Data.PointList.GetPrimaryString(App.Data.Setups.GetString(dr_setup, "Point_ID"), "PointName");
-                        TreeNode setup_node = AddTreeNode(calibration_node, setup_type + ":SetupID=" + setup_id, setup_name, App.Data.Setups.GetBoolean(dr_setup, "Deleted"), App.Data.Setups.GetBoolean(dr_setup, "Modified"), SetupNames, SetupTags);
+                        TreeNode setup_node = AddTreeNode(calibration_node, setup_type + ":SetupID=" + setup_id, setup_name, App.Data.Setups.GetBoolean(dr_setup, "Deleted"), App.Data.Setups.GetBoolean(dr_setup, "Modified"));
 
                         SqlCeDataReader dr_observation = App.Data.Observations.CreateDataReader("IDX_Setup_ID", setup_id);
                         while (App.Data.Read(dr_observation))
                         {
                             string observation_id = App.Data.Observations.GetString(dr_observation, "ID");
                             string observation_name = App.Data.PointList.GetPrimaryString(App.Data.Observations.GetString(dr_observation, "Point_ID"), "PointName");
-                            AddTreeNode(setup_node, "Observation:ObservationID=" + observation_id, observation_name, App.Data.Observations.GetBoolean(dr_observation, "Deleted"), App.Data.Observations.GetBoolean(dr_observation, "Modified"), ObservationNames, ObservationTags);
+                            AddTreeNode(setup_node, "Observation:ObservationID=" + observation_id, observation_name, App.Data.Observations.GetBoolean(dr_observation, "Deleted"), App.Data.Observations.GetBoolean(dr_observation, "Modified"));
                         }
                     }
                 }
@@ -77,7 +65,7 @@ namespace APP.Desktop.MainForm
                 SqlCeDataReader dr_chain = App.Data.Chains.CreatePrimaryDataReader();
                 while (App.Data.Read(dr_chain))
                 {
-                    AddTreeNode(chains_node, "Chain:ChainID=" + App.Data.Chains.GetString(dr_chain, "ID"), App.Data.Chains.GetString(dr_chain, "Name"), false, false, ChainNames, ChainTags);
+                    AddTreeNode(chains_node, "Chain:ChainID=" + App.Data.Chains.GetString(dr_chain, "ID"), App.Data.Chains.GetString(dr_chain, "Name"), false, false);
                 }
 
                 TreeNode control_points_node = tvRecords.Nodes.Add("ControlPointFile", "Control Points");
@@ -86,7 +74,7 @@ namespace APP.Desktop.MainForm
                 while (App.Data.Read(dr_control_point))
                 {
                     string control_point_name = App.Data.PointList.GetPrimaryString(App.Data.ControlPoints.GetString(dr_control_point, "Point_ID"), "PointName");
-                    AddTreeNode(control_points_node, "ControlPoint:ControlPointID=" + App.Data.ControlPoints.GetString(dr_control_point, "ID"), control_point_name, false, false, ControlPointNames, ControlPointTags);
+                    AddTreeNode(control_points_node, "ControlPoint:ControlPointID=" + App.Data.ControlPoints.GetString(dr_control_point, "ID"), control_point_name, false, false);
                 }
 
                 calibrations_node.ExpandAll();
@@ -106,12 +94,10 @@ namespace APP.Desktop.MainForm
         }
 
         /// <summary>
-        /// Adds a record to its list and as a node keyed and tagged by its id tag.
+        /// Adds a record as a node keyed and tagged by its id tag.
         /// </summary>
-        private TreeNode AddTreeNode(TreeNode parent_node, string id_tag, string name, bool deleted, bool modified, List<string> names, List<string> tags)
+        private TreeNode AddTreeNode(TreeNode parent_node, string id_tag, string name, bool deleted, bool modified)
         {
-            names.Add(name);
-            tags.Add(id_tag);
             TreeNode node = parent_node.Nodes.Add(id_tag, name);
             node.Tag = id_tag;
             if (modified) node.ForeColor = Color.Blue;
@@ -207,7 +193,7 @@ namespace APP.Desktop.MainForm
                 else if (CurrentDesktopControl == DesktopObservationControl) DesktopObservationControl.ReloadObservation();
                 else if (CurrentDesktopControl == DesktopChainControl) DesktopChainControl.ReloadChain();
                 else if (CurrentDesktopControl == DesktopControlPointControl) DesktopControlPointControl.ReloadControlPoint();
-                else if (CurrentDesktopControl == DesktopControlPointFileControl) DesktopControlPointFileControl.ReloadControlPointFile();
+                else if (CurrentDesktopControl == DesktopControlPointFileControl) DesktopControlPointFileControl.SelectControlPointFile(App.ActiveCTLFileID);
             });
         }
 
@@ -280,12 +266,16 @@ namespace APP.Desktop.MainForm
         }
 
         /// <summary>
-        /// Shows the chosen record's detail view.
+        /// Shows the chosen record's detail view. Setups have no view, and the one tab of a chain's
+        /// or a control point's view never changes, so these records are loaded on the hand-held
+        /// screen from here.
         /// </summary>
         private void tvRecords_AfterSelect(object sender, TreeViewEventArgs e)
         {
             if (!SelectionEventsOn || SuspendEventHandling || e.Node.Tag == null) return;
-            LoadDesktopInterfaceItem((string)e.Node.Tag);
+            string id_tag = (string)e.Node.Tag;
+            LoadDesktopInterfaceItem(id_tag);
+            if (id_tag.StartsWith("Setup:") || id_tag.StartsWith("Taping:") || id_tag.StartsWith("Chain:") || id_tag.StartsWith("ControlPoint:")) LoadInterfaceItem(id_tag);
         }
 
         #endregion

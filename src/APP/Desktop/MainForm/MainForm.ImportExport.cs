@@ -12,28 +12,58 @@ namespace APP.Desktop.MainForm
     {
         #region Menu Methods
 
-        /// <summary>
-        /// Wires the import and export items; the merges and exports need an open field book.
-        /// </summary>
-        private void SetImportExportMenuEvents()
+        private void mnuFileImportOBS_Click(object sender, EventArgs e)
         {
-            mnuFileImportOBS.Click += delegate { RunCommand(ImportOBS); };
-            mnuFileMergeOBS.Click += delegate { if (EFB_Filepath != "") RunCommand(delegate { RunFileCommand(GetFileOpen(GetFolder(OBS_Filepath), "obs"), MergeOBS); }); };
-            mnuFileExportOBS.Click += delegate { if (EFB_Filepath != "") RunCommand(delegate { RunFileCommand(GetFileSaveAs(GetFolder(OBS_Filepath), "obs"), ExportOBS); }); };
-            mnuFileImportCTL.Click += delegate { RunCommand(delegate { RunFileCommand(GetFileOpen(GetFolder(CTL_Filepath), "ctl"), ImportCTL); }); };
-            mnuFileMergeCTL.Click += delegate { if (EFB_Filepath != "") RunCommand(delegate { RunFileCommand(GetFileOpen(GetFolder(CTL_Filepath), "ctl"), MergeCTL); }); };
-            mnuFileExportCTL.Click += delegate { if (EFB_Filepath != "") RunCommand(delegate { RunFileCommand(GetFileSaveAs(GetFolder(CTL_Filepath), "ctl"), ExportCTL); }); };
-            mnuFileImportLandXML.Click += delegate { RunCommand(delegate { RunFileCommand(GetFileOpen(GetFolder(XML_Filepath), "xml"), ImportLandXML); }); };
-            mnuFileMergeLandXML.Click += delegate { if (EFB_Filepath != "") RunCommand(delegate { RunFileCommand(GetFileOpen(GetFolder(XML_Filepath), "xml"), MergeLandXML); }); };
-            mnuFileExportLandXML.Click += delegate { if (EFB_Filepath != "") RunCommand(delegate { RunFileCommand(GetFileSaveAs(GetFolder(XML_Filepath), "xml"), ExportLandXML); }); };
+            RunCommand(ImportOBS);
+        }
+
+        private void mnuFileMergeOBS_Click(object sender, EventArgs e)
+        {
+            if (EFB_Filepath != "") RunFileCommand(GetFileOpen(GetFolder(OBS_Filepath), "obs"), MergeOBS);
+        }
+
+        private void mnuFileExportOBS_Click(object sender, EventArgs e)
+        {
+            if (EFB_Filepath != "") RunFileCommand(GetFileSaveAs(GetFolder(OBS_Filepath), "obs"), ExportOBS);
+        }
+
+        private void mnuFileImportCTL_Click(object sender, EventArgs e)
+        {
+            RunFileCommand(GetFileOpen(GetFolder(CTL_Filepath), "ctl"), ImportCTL);
+        }
+
+        private void mnuFileMergeCTL_Click(object sender, EventArgs e)
+        {
+            if (EFB_Filepath != "") RunFileCommand(GetFileOpen(GetFolder(CTL_Filepath), "ctl"), MergeCTL);
+        }
+
+        private void mnuFileExportCTL_Click(object sender, EventArgs e)
+        {
+            if (EFB_Filepath != "") RunFileCommand(GetFileSaveAs(GetFolder(CTL_Filepath), "ctl"), ExportCTL);
+        }
+
+        private void mnuFileImportLandXML_Click(object sender, EventArgs e)
+        {
+            RunFileCommand(GetFileOpen(GetFolder(XML_Filepath), "xml"), ImportLandXML);
+        }
+
+        private void mnuFileMergeLandXML_Click(object sender, EventArgs e)
+        {
+            if (EFB_Filepath != "") RunFileCommand(GetFileOpen(GetFolder(XML_Filepath), "xml"), MergeLandXML);
+        }
+
+        private void mnuFileExportLandXML_Click(object sender, EventArgs e)
+        {
+            if (EFB_Filepath != "") RunFileCommand(GetFileSaveAs(GetFolder(XML_Filepath), "xml"), ExportLandXML);
         }
 
         /// <summary>
-        /// Runs a file command on the chosen path; "" means the dialog was cancelled.
+        /// Runs a file command on the chosen path, showing its error; "" means the dialog was
+        /// cancelled.
         /// </summary>
         private void RunFileCommand(string filepath, Action<string> command)
         {
-            if (filepath != "") command(filepath);
+            if (filepath != "") RunCommand(delegate { command(filepath); });
         }
 
         /// <summary>

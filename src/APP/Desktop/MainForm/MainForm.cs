@@ -15,20 +15,30 @@ namespace APP.Desktop.MainForm
         {
             app.MainForm = this;
             InitializeComponent();
-            SetMenuEvents();
         }
 
         #endregion
 
         #region Menu Methods
 
-        protected override void SetMenuEvents()
+        private void mnuFileNew_Click(object sender, EventArgs e)
         {
-            mnuFileNew.Click += delegate { RunCommand(OpenUntitled); };
-            mnuFileOpen.Click += delegate { RunCommand(OpenEFB); };
-            mnuFileSaveAs.Click += delegate { if (EFB_Filepath != "") RunCommand(SaveAsEFB); };
-            SetImportExportMenuEvents();
-            mnuFileExit.Click += delegate { Close(); };
+            RunCommand(OpenUntitled);
+        }
+
+        private void mnuFileOpen_Click(object sender, EventArgs e)
+        {
+            RunCommand(OpenEFB);
+        }
+
+        private void mnuFileSaveAs_Click(object sender, EventArgs e)
+        {
+            if (EFB_Filepath != "") RunCommand(SaveAsEFB);
+        }
+
+        private void mnuFileExit_Click(object sender, EventArgs e)
+        {
+            Close();
         }
 
         /// <summary>

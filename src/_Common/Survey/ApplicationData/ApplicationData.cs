@@ -137,7 +137,8 @@ namespace _Common.Survey.ApplicationData
 
         /// <summary>
         /// Returns the first usable path in the form "&lt;folder&gt;Untitled (n).sdf", for n from 1
-        /// to 9. An existing file at that path is deleted so the path can be reused.
+        /// to 9. An existing file at that path, other than the open field book's, is deleted so the
+        /// path can be reused.
         /// </summary>
         internal string GetUntitledFilePath()
         {
@@ -156,11 +157,13 @@ namespace _Common.Survey.ApplicationData
                 base_filename = "EFB_Untitled";
             }
             // Each n is tried in turn. A missing file, or one that was deleted, ends the loop with
-            // that path. A file that cannot be deleted moves on to the next n.
+            // that path. A file that cannot be deleted, as the open field book's own, moves on to
+            // the next n.
             for (int n = 1; n < 10; n++) {
                 filepath = efb_folder + base_filename + " (" + n.ToString() + ").sdf";
                 if (File.Exists(filepath)) {
                     try {
+                        if (filepath == App.MainForm.EFB_Filepath) throw new IOException("The file is open.");
                         File.Delete(filepath);
                     }
                     catch {

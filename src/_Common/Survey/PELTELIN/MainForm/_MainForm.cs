@@ -126,7 +126,7 @@ namespace _Common.Survey.PELTELIN.MainForm
                 mobile_control.InitializeControl();
             }
 
-            ShowMobileControl("Switchboard", false);
+            ShowMobileControl("Switchboard", true);
         }
 
         /// <summary>
@@ -178,12 +178,12 @@ namespace _Common.Survey.PELTELIN.MainForm
         #region Interface
 
         /// <summary>
-        /// Rebuilds the page lists from the open field book, then the desktop side.
+        /// Refreshes the desktop side from the open field book after a delete or a modify. The page
+        /// lists stay: the screens keep them, and they are rebuilt when a book is opened or read.
         /// </summary>
         internal override void LoadInterface()
         {
-            App.LoadOBSPages();
-            LoadDesktopInterface();
+            ReloadDesktopInterfaceItem();
         }
 
         /// <summary>
@@ -427,19 +427,31 @@ namespace _Common.Survey.PELTELIN.MainForm
 
         internal void SaveAsEFB(string filepath)
         {
+            // Saving as the open file changes nothing; a failed copy leaves the open book open.
+            if (Path.GetFullPath(filepath) == Path.GetFullPath(EFB_Filepath)) return;
             App.Data.Connection.Close();
-            File.Copy(EFB_Filepath, filepath, true);
+            try
+            {
+                File.Copy(EFB_Filepath, filepath, true);
+            }
+            finally
+            {
+                App.Data.Connection.Open();
+            }
             App.Data.ChangeConnection(filepath);
             EFB_Untitled = false;
             ShowOpenedFieldBook();
         }
 
         /// <summary>
-        /// Recovers the first segment's taping calibration, which decides the pages LoadOBSPages
-        /// builds, then shows the book's pages.
+        /// Clears the active records and test of the book shown before, recovers the first
+        /// segment's taping calibration, which decides the pages LoadOBSPages builds, then shows
+        /// the book's pages.
         /// </summary>
         private void ShowOpenedFieldBook()
         {
+            App.ClearActiveIDs();
+            HHAxisTestControl.ClearTestResults();
             App.TapingCalibrationID = "";
             SqlCeDataReader reader = App.Data.Segments.CreatePrimaryDataReader();
             if (App.Data.Read(reader)) App.ActiveSegmentID = App.Data.Segments.GetString(reader, "ID");
@@ -460,7 +472,8 @@ namespace _Common.Survey.PELTELIN.MainForm
 
         /// <summary>
         /// After a field book is opened or read into: finds the control point file again (the
-        /// readers clear the active ids), rebuilds the pages and returns to the Switchboard.
+        /// readers clear the active ids), rebuilds the pages, the tree and the view on show, and
+        /// returns to the Switchboard.
         /// </summary>
         protected void ShowFieldBookPages()
         {
@@ -471,6 +484,7 @@ namespace _Common.Survey.PELTELIN.MainForm
             App.OBSBookmark = -1;
             App.TapingBookmark = -1;
             ClearAllMobileControls();
+            App.LoadOBSPages();
             LoadInterface();
             ShowMobileControl("Switchboard", true);
         }
