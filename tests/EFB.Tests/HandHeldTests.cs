@@ -136,12 +136,16 @@ namespace EFB.Tests
         public void HvdObservationModifyDeleteAndUndelete()
         {
             SetUp();
-            Ui.Type("5NCP\rH10 0 0\rV90 0 0\rD50\rT5\r0T6\r6");
+            // 6 on the reloaded eccentric reading with nothing changed adds no row.
+            Ui.Type("5NCP\rH10 0 0\rV90 0 0\rD50\rT5\rE1.5L\r0126T6\r6");
             Ui.Type("3");
             Assert.Equal(new[] { "HVD|D|10|0|0|90|0|0|50|S|5||True", "HVD|D|10|0|0|90|0|0|50|S|6|True|" }, Rows("ObservationReadings", Reading));
+            Assert.DoesNotContain("Observation:ObservationID=1,ReadingID=2", Ui.Run(() => new List<string>(Ui.App.OBSPages)));
             Ui.Run(() => Ui.Form.HHHVDObservationControl.PageUnDelete());
             Assert.Equal("False", Rows("ObservationReadings", "Deleted").Last());
             Assert.Equal(new[] { "False" }, Rows("Observations", "Deleted"));
+            Ui.Type("\r54");
+            Assert.Equal("CP2", Ui.Run(() => Text("txtPointName")));
         }
 
         [Fact]
@@ -345,6 +349,27 @@ namespace EFB.Tests
             Assert.Equal("MSG> No Point List!", Bar());
             Assert.StartsWith("Not all the requested points exist", Ui.Messages.Last());
             Assert.Empty(Rows("Setups", "ID"));
+        }
+
+        [Fact]
+        public void SearchForAPointStopsAtTheRemarksOfItsOwnReadings()
+        {
+            SetUp();
+            // CP2's observation 1 has readings 1 and 2, CP3's observation 2 reading 3 with the
+            // remark, CP4's observation 3 reading 4.
+            Ui.Type("5NCP\rH10 0 0\rV90 0 0\rD50\rT5\r07H11 0 0\rV90 0 0\rD50\r08H20 0 0\rV90 0 0\rD60\r0\r7RCP3 REMARK\r0\r\r5NCP\rH30 0 0\rV90 0 0\rD70\rT5\r0");
+            foreach (string point in new[] { "CP3", "CP4" })
+            {
+                Ui.Type("\rD0N" + point + "\r\rD4");
+                List<string> screens = new List<string>();
+                for (int i = 0; i < 8; i++)
+                {
+                    Ui.Type("2");
+                    screens.Add(Ui.Screen);
+                }
+                Assert.Equal(point == "CP3", screens.Contains("Remark"));
+            }
+            Ui.Type("\rD0A\r");
         }
 
         [Fact]

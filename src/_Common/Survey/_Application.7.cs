@@ -371,6 +371,8 @@ namespace _Common.Survey
 
                         //Step 1: Read Point_ID from observation table
                         int observation_id = GetIdTagValueAsInt(id_tag, "ObservationID");
+                        // A reading remark's tag names the reading as its ObservationID.
+                        if (GetIdTagValue(id_tag, "RemarkID") != "") observation_id = GetValidRowID(Data.ObservationReadings.GetPrimaryString(observation_id.ToString(), "Observation_ID"));
                         dr_primary = Data.Observations.CreatePrimaryDataReader(observation_id);
                         //Verify that this observation hasnt been deleted!
                         if (Data.Read(dr_primary) == false) return false;

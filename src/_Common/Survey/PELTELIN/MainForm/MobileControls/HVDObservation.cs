@@ -2616,9 +2616,8 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 					reading_change = true;
 				}
 				string temp_dist = App.Data.ObservationReadings.GetString(rs_read, "EccentricDistance");
-				// Only the eccentric distance is compared. Its orientation is not part of the
-				// comparison.
-				if (this.txtEccentricity.Text != App.FormatMethods.DisplayDistanceAndType(temp_dist, 3))
+				// The eccentric distance is compared with its orientation, as PageLoad shows them.
+				if (this.txtEccentricity.Text != App.FormatMethods.DisplayDistanceAndType(temp_dist, 3, App.Data.ObservationReadings.GetString(rs_read, "EccentricOrientation")))
 				{
 					reading_change = true;
 				}
