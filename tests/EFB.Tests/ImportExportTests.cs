@@ -115,6 +115,20 @@ namespace EFB.Tests
         }
 
         [Fact]
+        public void ASetupWithoutSD01IsExportedWithOneAtHeightZeroAndItsRemark()
+        {
+            string obs = Path.GetTempFileName();
+            File.WriteAllLines(obs, new[] { "H 00 ORPHAN", "C 00 08:31:00 08/31/13", "C 01 TOPCON     MODEL-1", "S 00 CP1", "O 00 CP2" });
+            Ui.Run(delegate
+            {
+                Ui.Form.ImportOBS(obs);
+                Ui.Form.ExportOBS(obs);
+            });
+            string exported = string.Join("\n", File.ReadAllLines(obs).Select(line => line.TrimEnd()));
+            Assert.Matches(@"\nS 01 ([0-9:]{8} [0-9/]{8})  0\.000\nRD00 \1\nRD99 ABOVE SD01 RECORD WAS ADDED FOR EFB 3 EXPORTING PURPOSES\nO 00 CP2", exported);
+        }
+
+        [Fact]
         public void ImportCTLAndXYZGivePointsOfTheirRoles()
         {
             Ui.NewBook();

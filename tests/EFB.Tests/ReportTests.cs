@@ -17,13 +17,14 @@ namespace EFB.Tests
         private string folder;
 
         /// <summary>
-        /// A new field book saved in a folder of its own, beside reports for its project "Untitled"
-        /// (each given extension with the given number of lines), with the editor set to mousepad.
+        /// A new field book saved in a folder of its own, whose path holds a space, beside reports for
+        /// its project "Untitled" (each given extension with the given number of lines), with the
+        /// editor set to mousepad.
         /// </summary>
         private void NewBookWithReports(params object[] reports)
         {
             Ui.NewBook();
-            folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            folder = Path.Combine(Path.GetTempPath(), "My Jobs " + Path.GetRandomFileName());
             Directory.CreateDirectory(folder);
             for (int i = 0; i < reports.Length; i += 2)
             {
@@ -45,6 +46,19 @@ namespace EFB.Tests
             {
                 if (File.ReadAllText("/proc/" + editor.Id + "/cmdline").Contains(folder)) editor.Kill();
             }
+        }
+
+        /// <summary>
+        /// Whether an editor was started on the file, the path given as one argument.
+        /// </summary>
+        private static bool Opened(string file)
+        {
+            for (int i = 0; i < 100; i++)
+            {
+                if (Process.GetProcessesByName("mousepad").Any(editor => File.ReadAllText("/proc/" + editor.Id + "/cmdline").EndsWith("\0" + file + "\0"))) return true;
+                System.Threading.Thread.Sleep(50);
+            }
+            return false;
         }
 
         private static T Field<T>(Form form, string name)
@@ -92,10 +106,11 @@ namespace EFB.Tests
                 Assert.Contains("1.1 Control Points (.CTL)".PadLeft(38).PadRight(64, '.') + "4\r\n", manuscript);
                 Assert.Contains("2.1 Preliminary Analysis (.GEN)".PadLeft(44).PadRight(64, '.') + "6\r\n", manuscript);
                 Assert.Contains("2.2 Reduction Report (.RED)".PadLeft(40).PadRight(64, '.') + "8\r\n", manuscript);
-                Assert.Matches(new Regex(@"^ Reduction Report \(\.RED\) +Page 8 of 4 \r$", RegexOptions.Multiline), manuscript);
+                Assert.Matches(new Regex(@"^ Reduction Report \(\.RED\) +Page 8 of 8 \r$", RegexOptions.Multiline), manuscript);
                 Assert.DoesNotContain("(.COR)", manuscript);
                 form.Close();
             });
+            Assert.True(Opened(Path.Combine(folder, "Untitled.HST")));
         }
 
         [Fact]
@@ -127,6 +142,7 @@ namespace EFB.Tests
                 Assert.StartsWith("Errors in the chain list were encountered.", Ui.Messages.Single());
                 Assert.Contains("Chain: EP1 - Shorthand List and Expanded List Do Not Match.", File.ReadAllText(Path.Combine(folder, "OBS_Chain_Import_Errors.log")));
             });
+            Assert.True(Opened(Path.Combine(folder, "OBS_Chain_Import_Errors.log")));
         }
     }
 }

@@ -338,7 +338,7 @@ namespace _Common.Survey
                     {
                         System.Diagnostics.ProcessStartInfo psi = new System.Diagnostics.ProcessStartInfo();
                         psi.FileName = this.Settings_XML.SelectSingleNode("/EFBMetaData/EFBPForm/DefaultSettings/TextEditor").InnerText;
-                        psi.Arguments = problem_chain_list.Replace('\\', System.IO.Path.DirectorySeparatorChar);
+                        psi.Arguments = "\"" + problem_chain_list.Replace('\\', System.IO.Path.DirectorySeparatorChar) + "\"";
                         System.Diagnostics.Process.Start(psi);
                     }
                 }
@@ -871,6 +871,7 @@ namespace _Common.Survey
             {
                 this.Data.Setups.SetDateTime(data_row, "TimeStamp", dtdatetime);
                 this.Data.Setups.SetDouble(data_row, "InstrumentHeight", 0.0);
+                data_row.Update();
 
                 this.Data.CloseAndDispose(data_row);
             }
@@ -882,12 +883,10 @@ namespace _Common.Survey
             System.Data.SqlServerCe.SqlCeUpdatableRecord new_record = data_row.CreateRecord();
             this.Data.Remarks.SetString(new_record, "RecordStatus", "D");
             this.Data.Remarks.SetBoolean(new_record, "OD99", false);
-            this.Data.Remarks.SetInteger(new_record, "Ref_Parent_Table", 0);
-            this.Data.Remarks.SetInteger(new_record, "Ref_Parent_ID", 0);
-            this.Data.Remarks.SetInteger(new_record, "Ref_Table", this.Data.Setups.TableID);
-            this.Data.Remarks.SetInteger(new_record, "Ref_ID", this.ActiveSetupID);
+            this.Data.Remarks.SetInteger(new_record, "XRef_Parent_ID", -1);
+            this.Data.Remarks.SetInteger(new_record, "XRef_ID", this.Data.Setups.TableID + this.ActiveSetupID);
             this.Data.Remarks.SetDateTime(new_record, "TimeStamp", dtdatetime);
-            this.Data.Remarks.SetDateTime(new_record, "Comment", comment);
+            this.Data.Remarks.SetString(new_record, "Comment", comment);
             data_row.Insert(new_record, System.Data.SqlServerCe.DbInsertOptions.KeepCurrentPosition);
 
             this.ActiveRemarkID = this.Data.Remarks.GetString(data_row, "ID");

@@ -179,8 +179,8 @@ namespace APP.Desktop.Forms
             SaveToFile(job_data, jobFile_path);
 
             // total_pages has to be set before any CreatePageNumber call, because every "Page n of
-            // m" header reads it. It counts only the pages of the checked report files, so the
-            // title, contents and section pages are not included in m.
+            // m" header reads it. It counts the title, contents and section pages and the pages of
+            // the checked report files.
             this.CountPages();
 
             string firstPage = this.CreatePageNumber("", 1);
@@ -426,7 +426,8 @@ namespace APP.Desktop.Forms
 
         private void CountPages()
         {
-            this.total_pages = 0;
+            // The title page, the table of contents and the two section pages.
+            this.total_pages = 4;
             this.CountPage(".OBS", chkOBS.Checked);
             this.CountPage(".CTL", chkCTL.Checked);
             this.CountPage(".GEN", chkGEN.Checked);
@@ -611,7 +612,7 @@ namespace APP.Desktop.Forms
             ProcessStartInfo processStartInfo = new ProcessStartInfo
             {
                 FileName = Program.App.Settings_XML.SelectSingleNode("/EFBMetaData/EFBPForm/DefaultSettings/TextEditor").InnerText,
-                Arguments = target_file.Replace('\\', System.IO.Path.DirectorySeparatorChar)
+                Arguments = "\"" + target_file.Replace('\\', System.IO.Path.DirectorySeparatorChar) + "\""
             };
             Process.Start(processStartInfo);
         }
