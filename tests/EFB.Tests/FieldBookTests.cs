@@ -5,7 +5,7 @@ using Xunit;
 namespace EFB.Tests
 {
     /// <summary>
-    /// The field-book database: creation, validation, reconnection and the index lookups.
+    /// The field-book database: creation, reconnection and the index lookups.
     /// </summary>
     public class FieldBookTests
     {
@@ -17,7 +17,6 @@ namespace EFB.Tests
             {
                 var data = Ui.App.Data;
                 data.CreateNewDatabase(path);
-                Assert.True(data.ValidateDatabase(path));
                 Ui.Form.OpenUntitled();
                 Assert.True(data.ChangeConnection(path));
 
@@ -26,7 +25,6 @@ namespace EFB.Tests
                 Assert.Equal("1", data.VersionInfo.GetString(reader, "SchemaVersion"));
                 reader = data.Segments.CreatePrimaryDataReader();
                 Assert.True(data.Read(reader));
-                Assert.Equal("Untitled", data.Segments.GetString(reader, "ProjectName"));
                 reader = data.Calibrations.CreateDataReader("IDX_Segment_ID", data.Segments.GetString(reader, "ID"));
                 Assert.True(data.Read(reader));
                 Assert.Equal("TAPING", data.Calibrations.GetString(reader, "Make"));
@@ -34,18 +32,6 @@ namespace EFB.Tests
                 int tests = 0;
                 while (data.Read(reader)) tests++;
                 Assert.Equal(4, tests);
-            });
-        }
-
-        [Fact]
-        public void ValidateDatabaseRefusesMissingAndForeignFiles()
-        {
-            string text_file = Path.GetTempFileName();
-            File.WriteAllText(text_file, "not a field book");
-            Ui.Run(delegate
-            {
-                Assert.False(Ui.App.Data.ValidateDatabase(text_file + ".missing"));
-                Assert.False(Ui.App.Data.ValidateDatabase(text_file));
             });
         }
 

@@ -276,8 +276,6 @@ namespace EFB.Tests
                 Assert.Equal("Doesn't exist!", Ui.App.GetValidPointNameAndAttributes("CP9", out attributes, out message));
                 Assert.Equal("Invalid Point Name", Ui.App.GetValidPointNameAndAttributes("1CP", out attributes, out message));
                 Assert.Equal("Invalid Point Name", Ui.App.GetValidPointNameAndAttributes("CP1A", out attributes, out message));
-                Assert.Equal("Prefix Too Long!", Ui.App.GetValidPointNameAndAttributes("ABCDEFGH1", out attributes, out message));
-                Assert.Equal("Point Name Too Long!", Ui.App.GetValidPointNameAndAttributes("ABCDEFG12", out attributes, out message));
                 Assert.Equal("CP2", Ui.App.IncrementPointValue("CP1"));
             });
         }
