@@ -64,6 +64,7 @@ namespace EFB.Tests
                 string path = Ui.Form.EFB_Filepath;
                 int point_id = Data.AddPoint("SA1");
                 Ui.Form.SaveAsEFB(path);
+                Assert.ThrowsAny<System.Exception>(() => Ui.Form.SaveAsEFB(Path.Combine(copy, "missing", "copy.sdf")));
                 Assert.Equal(path, Ui.Form.EFB_Filepath);
                 Assert.Equal("SA1", Ui.App.Data.PointList.GetPrimaryString(point_id.ToString(), "PointName"));
                 Ui.Form.SaveAsEFB(copy);
