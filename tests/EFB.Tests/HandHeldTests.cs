@@ -100,7 +100,7 @@ namespace EFB.Tests
         private static void SetUp()
         {
             Calibrated("");
-            Ui.Type("\r4NCP\rI5.12\rBIRON ROD\rFIR\r0\r");
+            Ui.Type("\r4NCP\rI5.12\rBIRON ROD\rFIR\rO0\r");
         }
 
         [Fact]
@@ -213,21 +213,21 @@ namespace EFB.Tests
             Ui.Run(() => ((ListBox)Ui.Form.CurrentMobileControl.Controls["lstFeatureCodes"]).SelectedIndex = 3);
             Ui.Type("\r102.5\r");
             Ui.Run(() => ((Button)Ui.Form.CurrentMobileControl.Controls["btnStore"]).PerformClick());
+            Ui.Type("O");
             Assert.Equal("MH-102.5 ", Ui.Run(() => Text("txtFeature")));
         }
 
+        /// <summary>
+        /// The settings file ships CEFBMode true, so a code whose defaults differ from the
+        /// setup's point asks which to take.
+        /// </summary>
         [Fact]
         public void FeatureAttributePromptTakesTheCodesDefaults()
         {
             Calibrated("");
-            Ui.Run(() => Ui.App.CEFB_Mode = true);
-            try
-            {
-                Ui.Type("\r4NCP\rZZFPP\r");
-                Assert.Equal("FeatureAttribPrompt", Ui.Form.CurrentMobileControlName);
-                Ui.Type("AO");
-            }
-            finally { Ui.Run(() => Ui.App.CEFB_Mode = false); }
+            Ui.Type("\r4NCP\rZZFPP\r");
+            Assert.Equal("FeatureAttribPrompt", Ui.Form.CurrentMobileControlName);
+            Ui.Type("AO");
             Assert.Equal("Setup", Ui.Form.CurrentMobileControlName);
             Assert.Equal("CP1|P|G|1", Ui.Run(() => Text("txtPointName") + "|" + Text("cboGeometry") + "|" + Text("cboAttribute") + "|" + Text("cboZone")));
         }

@@ -100,24 +100,23 @@ namespace EFB.Tests
         }
 
         /// <summary>
-        /// No screen shows the level's hairs, so Polling is asked directly after the calibration
-        /// for LEICA DNA03 (LeicaNA_GSI): rod 4.921 ft at 328.084 ft, stadia factor 100.
+        /// On the SOR screen key 9 reads the level LEICA DNA03 (LeicaNA_GSI) of a calibration with
+        /// stadia factor 50: rod 4.921 ft at 328.084 ft fills X and, 3.281 above and below it, U
+        /// and L; 0 saves them as an R reading.
         /// </summary>
         [Fact]
-        public void TheLevelReadsTheRodAndTheStadiaHairs()
+        public void KeyNineOnTheSorScreenReadsTheLevelsHairs()
         {
             using (Process instrument = Instrument("--sd 328.084ft --rod 4.921ft"))
             {
                 try
                 {
                     Ui.NewBook();
-                    Ui.Type("D2BBMM0");
-                    bool done = false;
-                    var polling = Ui.Run(() => new _Common.Survey.Polling.Polling(Ui.App));
-                    Ui.Run(delegate { polling.PollingFinishedEvent += delegate { done = true; }; polling.ObservePoint(""); });
-                    for (int i = 0; i < 100 && !done; i++) Thread.Sleep(100);
-                    Assert.Equal("", polling.StatusMessage);
-                    Assert.Equal(new[] { 6.56142, 4.921, 3.28058 }, Array.ConvertAll(new[] { polling.UH, polling.XH, polling.LH }, x => Math.Round(x, 5)));
+                    Ui.Type("D2BBMMS50\r0\r4NCP\rI1\r0\rD6NEP\r");
+                    Shoot("");
+                    Assert.Equal("8.202|4.921|1.640", Fields("txtUpperRod", "txtMiddleRod", "txtLowerRod"));
+                    Ui.Type("0");
+                    Assert.Equal("R", Ui.Run(() => Ui.App.Data.ObservationReadings.GetPrimaryString(Ui.App.ActiveReadingID, "Type")));
                 }
                 finally { instrument.Kill(); }
             }

@@ -22,8 +22,9 @@ namespace APP.Desktop
         }
 
         /// <summary>
-        /// Creates the application object with its version and settings, and the main form that
-        /// all three MainForm fields point at.
+        /// Creates the application object with its version and settings (among them the CEFB mode
+        /// and the polling log preferences), and the main form that all three MainForm fields
+        /// point at.
         /// </summary>
         internal static MainForm.MainForm Start()
         {
@@ -31,6 +32,8 @@ namespace APP.Desktop
             app.EFB_Version_String = Versioning.VersionInformation.FullVersion;
             app.Settings_XML = new XmlDocument();
             app.Settings_XML.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EFB_Settings.xml"));
+            app.CEFB_Mode = bool.Parse(app.Settings_XML.SelectSingleNode("/EFBMetaData/EFBPForm/DefaultSettings/CEFBMode").InnerText);
+            app.Activate_Polling_Log = bool.Parse(app.Settings_XML.SelectSingleNode("/EFBMetaData/EFBPForm/DefaultSettings/PollingLog").InnerText);
             return new MainForm.MainForm(app);
         }
     }

@@ -1390,6 +1390,87 @@ namespace _Common.Survey.MainForm.MobileControls
         }
         #endregion
 
+		#region Polling
+
+		/// <summary>
+		/// The shot being read. It stays set from StartPolling until the finished event clears
+		/// it, so only one shot runs at a time.
+		/// </summary>
+		protected _Common.Survey.Polling.Polling Polling = null;
+
+		/// <summary>
+		/// Takes a shot in the mode (see Polling.ObservePoint); PollingFinished fills the page when
+		/// it ends. Polling.Cancelled is checked both after construction and after ObservePoint.
+		/// </summary>
+		protected void StartPolling(string mode)
+		{
+			if (this.Polling != null) { SetMessageBarText("Gun Already Busy"); return; }
+
+			this.Polling = new _Common.Survey.Polling.Polling(i);
+			if (this.Polling.Cancelled)
+			{
+				SetMessageBarText(this.Polling.StatusMessage);
+				this.Polling = null;
+				return;
+			}
+			this.Polling.PollingFinishedEvent += new _Common.Survey.Polling.PollingFinishedDelegate(PagePoll_PollingFinishedEvent);
+
+			this.Polling.ObservePoint(mode);
+			if (this.Polling.Cancelled)
+			{
+				SetMessageBarText(this.Polling.StatusMessage);
+				this.Polling = null;
+				return;
+			}
+
+			SetMessageBarText("Reading Data.");
+		}
+
+		/// <summary>
+		/// Fills the page's fields from the shot, which was not cancelled.
+		/// </summary>
+		protected virtual void PollingFinished()
+		{
+		}
+
+		private void PagePoll_PollingFinishedEvent()
+		{
+			string page = GetType().Name;
+			i.PollingLog_ProcessingWaypoint(page, "PagePoll_PollingFinishedEvent", "Update form with results.");
+			if (this.Polling.Cancelled)
+			{
+				i.PollingLog_ProcessingWaypoint(page, "PagePoll_PollingFinishedEvent", "Polling Canceled.");
+				DisplayPollingMessage();
+				this.Polling = null;
+				return;
+			}
+
+			PollingFinished();
+			DisplayPollingMessage();
+			i.PollingLog_ProcessingWaypoint(page, "PagePoll_PollingFinishedEvent", "Reset Polling object.");
+			this.Polling = null;
+		}
+
+		/// <summary>
+		/// The polling status message takes priority. With no message, the message bar gets focus
+		/// as if the user had moved there, which shows any pending error.
+		/// </summary>
+		private void DisplayPollingMessage()
+		{
+			string err_msg = this.Polling.StatusMessage;
+			if (err_msg.Length > 0)
+			{
+				this.SetMessageBarText(err_msg);
+			}
+			else
+			{
+				EventArgs e = new EventArgs();
+				this.Control_GotFocus(this.txtMessageBar, e);
+			}
+		}
+
+		#endregion
+
         #region Designer generated code
 		private IContainer components = null;
 		

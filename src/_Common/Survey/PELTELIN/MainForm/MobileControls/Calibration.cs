@@ -526,6 +526,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
                 App.ActiveTestModePending = App.ActiveTestMode;
                 App.TS_Make = cboMake.Text;
                 App.TS_Model = cboModel.Text;
+                App.FormatMethods.DoubleTryParse(txtStadia.Text, out App.Stadia_Factor);
                 string add_pageinfo = "Calibration:CalibrationID=" + calibration_id_string;
                 App.OBSPages.Add(add_pageinfo);
                 // The bookmark points at the page entry just added, the last one in the list.

@@ -66,7 +66,6 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 		private string RolledPointName = "";
 		private string TargetHeightSessionDefault = "";
 		private string LastPointName = "";
-		private _Common.Survey.Polling.Polling Polling = null;
 		private string CurrentFC = "";
 		private string CurrentTelescopeFaceValue = "";
 		private bool InFCB = false;
@@ -1582,9 +1581,8 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 		}
 
 		/// <summary>
-		/// Only one poll may run at a time. this.Polling stays non-null until the finished event
-		/// clears it, and Polling.Cancelled is checked both after construction and after
-		/// ObservePoint.
+		/// Takes a shot in the page's mode (see StartPolling), unless the page shows a recorded
+		/// reading that is not being modified.
 		/// </summary>
 		internal override void PagePoll()
 		{
@@ -1599,38 +1597,14 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 				return;
 			}
 
-			if (this.Polling != null) { SetMessageBarText("Gun Already Busy"); return; }
-
-			this.Polling = new _Common.Survey.Polling.Polling(this.App);
-			if (this.Polling.Cancelled)
-			{
-				SetMessageBarText(this.Polling.StatusMessage);
-				this.Polling = null;
-				return;
-			}
-			this.Polling.PollingFinishedEvent += new _Common.Survey.Polling.PollingFinishedDelegate(PagePoll_PollingFinishedEvent);
-
-			this.Polling.ObservePoint(cboMode.Text);
-			if (this.Polling.Cancelled)
-			{
-				SetMessageBarText(this.Polling.StatusMessage);
-				this.Polling = null;
-				return;
-			}
-
-			SetMessageBarText("Reading Data.");
+			StartPolling(cboMode.Text);
 		}
-		private void PagePoll_PollingFinishedEvent()
+		/// <summary>
+		/// Fills the fields of the page's mode from the shot. With no status message the
+		/// repetition or traverse check runs, and the message bar shows its notice.
+		/// </summary>
+		protected override void PollingFinished()
 		{
-			this.App.PollingLog_ProcessingWaypoint("HVDObservation", "PagePoll_PollingFinishedEvent", "Update form with results.");
-			if (this.Polling.Cancelled)
-			{
-				this.App.PollingLog_ProcessingWaypoint("HVDObservation", "PagePoll_PollingFinishedEvent", "Polling Canceled.");
-				DisplayPollingMessage();
-				this.Polling = null;
-				return;
-			}
-
 			string mode = cboMode.Text;
 			if (mode.IndexOf("H") > -1)
 			{
@@ -1676,27 +1650,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 				}
 				this.txtDistance.Text = temp_ds;
 			}
-			DisplayPollingMessage();
-			this.App.PollingLog_ProcessingWaypoint("HVDObservation", "PagePoll_PollingFinishedEvent", "Reset Polling object.");
-			this.Polling = null;
-		}
-		/// <summary>
-		/// The polling status message takes priority. With no message, the checks run and the
-		/// message bar gets focus as if the user had moved there.
-		/// </summary>
-		private void DisplayPollingMessage()
-		{
-			string err_msg = this.Polling.StatusMessage;
-			if (err_msg.Length > 0)
-			{
-				this.SetMessageBarText(err_msg);
-			}
-			else
-			{
-				this.DisplayUserError();
-				EventArgs e = new EventArgs();
-				this.Control_GotFocus(this.txtMessageBar, e);
-			}
+			if (this.Polling.StatusMessage == "") { DisplayUserError(); }
 		}
 
 		/// <summary>

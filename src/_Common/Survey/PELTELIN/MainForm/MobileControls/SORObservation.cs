@@ -192,7 +192,8 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 
 		/// <summary>
 		/// Enter returns to the Switchboard; 0 saves, 1 and 2 page back and forward through the
-		/// field book, C edits the comment and Q opens the feature code builder.
+		/// field book, 9 takes the rod readings from the level, C edits the comment and Q opens
+		/// the feature code builder.
 		/// </summary>
 		protected override bool MessageBar_KeyPress(string keychar)
 		{
@@ -205,10 +206,36 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 				case "0": PageSave(); return true;
 				case "1": App.OBSPageBack(); return true;
 				case "2": App.OBSPageForward(); return true;
+				case "9": PagePoll(); return true;
 				case "C": App.MainForm.ShowComment("SORObservation", ObservationComment); return true;
 				case "Q": App.MainForm.ShowFeatureCodeBuilder("SORObservation", "P", txtFeature); return true;
 				default: return false;
 			}
+		}
+
+		/// <summary>
+		/// Takes a shot of the level (see StartPolling), unless the page shows a recorded reading.
+		/// </summary>
+		internal override void PagePoll()
+		{
+			if (LoadedReadingID != "")
+			{
+				SetMessageBarText("Already Recorded");
+				return;
+			}
+			StartPolling("");
+		}
+
+		/// <summary>
+		/// Fills the upper, middle and lower rod readings from the level's hairs, in the book's
+		/// units.
+		/// </summary>
+		protected override void PollingFinished()
+		{
+			bool metric = App.Project_Units == "METRIC";
+			txtUpperRod.Text = (metric ? Polling.UH_M : Polling.UH).ToString("0.000");
+			txtMiddleRod.Text = (metric ? Polling.XH_M : Polling.XH).ToString("0.000");
+			txtLowerRod.Text = (metric ? Polling.LH_M : Polling.LH).ToString("0.000");
 		}
 
 		/// <summary>
