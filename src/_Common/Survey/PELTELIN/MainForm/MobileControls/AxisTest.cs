@@ -14,7 +14,6 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
         private int Observation_Counter;
         private string Current_Telescope_Face = "";
         private int Count_Increment = 1;
-        private _Common.Survey.Polling.Polling Polling;
 
 
         /// <summary>
@@ -373,53 +372,17 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
                 return;
             }
 
-            // Only one polling session runs at a time. Polling is cleared again on every exit path
-            // and in the finished handler.
-            if (Polling != null)
-            {
-                SetMessageBarText("Gun Already Busy");
-                return;
-            }
-
-            Polling = new _Common.Survey.Polling.Polling(App);
-            // The constructor itself can cancel, for example when no instrument is available, so
-            // it is checked before subscribing to the event.
-            if (Polling.Cancelled)
-            {
-                SetMessageBarText(Polling.StatusMessage);
-                Polling = null;
-                return;
-            }
-
-            Polling.PollingFinishedEvent += new _Common.Survey.Polling.PollingFinishedDelegate(PagePoll_PollingFinishedEvent);
             // "HV" asks the instrument for both the horizontal and the vertical angle.
-            Polling.ObservePoint("HV");
-
-            if (Polling.Cancelled)
-            {
-                SetMessageBarText(Polling.StatusMessage);
-                Polling = null;
-                return;
-            }
-
-            SetMessageBarText("Reading Data.");
+            StartPolling("HV");
         }
 
         /// <summary>
         /// Runs when polling finishes. It fills the angle fields and derives the face from the
-        /// vertical reading, and it does not save.
+        /// vertical reading, and it does not save; with no status text the message bar's focus
+        /// logic then shows "Test Complete!" for a completed test.
         /// </summary>
-        private void PagePoll_PollingFinishedEvent()
+        protected override void PollingFinished()
         {
-            App.PollingLog_ProcessingWaypoint("AxisTest", "PagePoll_PollingFinishedEvent", "Update form with results.");
-            if (Polling.Cancelled)
-            {
-                App.PollingLog_ProcessingWaypoint("AxisTest", "PagePoll_PollingFinishedEvent", "Polling Canceled");
-                DisplayPollingMessage();
-                Polling = null;
-                return;
-            }
-
             string horiz_angle = App.FormatMethods.HandHeldAngleDisplay(Polling.HDeg.ToString(), Polling.HMin.ToString(), Polling.HSec.ToString());
             txtHorizontal.Text = horiz_angle;
 
@@ -429,31 +392,6 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
             // The face comes from the formatted vertical text, the same source used when an entry
             // is typed by hand.
             txtTelescopeFace.Text = App.FormatMethods.GetTelescopeFaceFromAngle(txtVertical.Text);
-
-            DisplayPollingMessage();
-
-            App.PollingLog_ProcessingWaypoint("AxisTest", "PagePoll_PollingFinishedEvent", "Reset Polling object.");
-            Polling = null;
-        }
-
-        /// <summary>
-        /// With no status text, the message-bar focus logic runs instead, so a completed test still
-        /// shows "Test Complete!".
-        /// </summary>
-        private void DisplayPollingMessage()
-        {
-            
-            string msg = Polling.StatusMessage;
-
-            if (msg.Length > 0)
-            {
-                SetMessageBarText(msg);
-            }
-            else
-            {
-                System.EventArgs e = new System.EventArgs();
-                Control_GotFocus(txtMessageBar, e);
-            }
         }
 
         #endregion
