@@ -31,7 +31,10 @@ namespace APP.Desktop.MainForm.Data
 
         public void SetDataGridView(DataGridView dgv)
         {
+            if (this.datagridview != null)
+                this.datagridview.CellEndEdit -= new DataGridViewCellEventHandler(datagridview_CellEndEdit);
             this.datagridview = dgv;
+            this.datagridview.CellEndEdit += new DataGridViewCellEventHandler(datagridview_CellEndEdit);
             // A one-millisecond timer defers the first full styling pass until the message loop
             // runs, when the grid rows exist.
             test_time = new Timer();
