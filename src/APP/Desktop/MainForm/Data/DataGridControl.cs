@@ -333,7 +333,21 @@ namespace APP.Desktop.MainForm.Data
             }
             dataTable.Rows.Add(new_row);
             //select the row and edit it
-            int rowcount = dataGridView.Rows.Count - 1;
+            int rowcount = -1;
+            foreach (DataGridViewRow gridRow in dataGridView.Rows)
+            {
+                DataRowView rowView = gridRow.DataBoundItem as DataRowView;
+                if (rowView != null && rowView.Row == new_row)
+                {
+                    rowcount = gridRow.Index;
+                    break;
+                }
+            }
+            // A new row that the view's filter leaves out has no grid row to select or edit.
+            if (rowcount < 0)
+            {
+                return;
+            }
             dataGridView.FirstDisplayedScrollingRowIndex = dataGridView.Rows[rowcount].Index;
             dataGridView.Refresh();
             // Column 1 is used to set the current cell. The grid must therefore have at least two
