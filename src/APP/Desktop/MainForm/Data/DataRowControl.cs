@@ -405,8 +405,12 @@ namespace APP.Desktop.MainForm.Data
                             }
                         }
                     }
-                    catch
+                    catch (Exception field_err)
                     {
+                        // An empty box keeps the row value without a word; typed text that does
+                        // not convert is reported.
+                        if (((System.Windows.Forms.Control)((FieldStruct)obj).Control).Text.Trim() != "")
+                            System.Windows.Forms.MessageBox.Show(field_err.Message);
                     }
                 }
             }
