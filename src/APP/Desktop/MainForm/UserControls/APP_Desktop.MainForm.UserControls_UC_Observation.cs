@@ -311,7 +311,7 @@ namespace APP.Desktop.MainForm.UserControls
                 string filter = "OD99='False' AND XRef_Parent_ID='" + (App.Data.Observations.TableID + this.LoadedObservationID).Replace("'", "''") + "'";
                 tabRemarksControl.SetDataSource("Remarks", filter, "ID");
                 // New remarks get the same combined key as the filter uses.
-                tabRemarksControl.AddDefaultField("XRef_ID", App.Data.Observations.TableID + this.LoadedObservationID);
+                tabRemarksControl.AddDefaultField("XRef_Parent_ID", App.Data.Observations.TableID + this.LoadedObservationID);
                 tabRemarksControl.AddTextBoxColumn("ID", "ID", "System.Int32", 65);
                 tabRemarksControl.AddTextBoxColumn("TimeStamp", "TimeStamp", "System.DateTime", 100);
                 tabRemarksControl.AddTextBoxColumn("Remark", "Comment", "System.String", 500);
