@@ -190,6 +190,8 @@ namespace APP.Desktop.MainForm.UserControls
             // Each load replaces the previous child control, so controls are rebuilt on every
             // selection.
             this.tabObservationInfo.Controls.Clear();
+            if (tabObservationInfoControl != null)
+                tabObservationInfoControl.Dispose();
 
             tabObservationInfoControl = new APP.Desktop.MainForm.Data.DataRowControl(App);
             tabObservationInfoControl.Location = new System.Drawing.Point(6, 6);
@@ -244,6 +246,8 @@ namespace APP.Desktop.MainForm.UserControls
         private void LoadTabReadings()
         {
             this.tabReadings.Controls.Clear();
+            if (tabReadingsControl != null)
+                tabReadingsControl.Dispose();
             tabReadingsControl = new APP.Desktop.MainForm.Data.DataGridControl(App);
             tabReadingsControl.Location = new System.Drawing.Point(6, 12);
             tabReadingsControl.Size = new System.Drawing.Size(this.tabReadings.Size.Width-16, this.tabReadings.Size.Height-12);
@@ -295,6 +299,8 @@ namespace APP.Desktop.MainForm.UserControls
         private void LoadTabRemarks()
         {
             this.tabRemarks.Controls.Clear();
+            if (tabRemarksControl != null)
+                tabRemarksControl.Dispose();
             tabRemarksControl = new APP.Desktop.MainForm.Data.DataGridControl(App);
             tabRemarksControl.Location = new System.Drawing.Point(6, 12);
             tabRemarksControl.Size = new System.Drawing.Size(this.tabRemarks.Size.Width-16, this.tabRemarks.Size.Height-12);

@@ -111,6 +111,8 @@ namespace APP.Desktop.MainForm.UserControls
         /// </summary>
         private void LoadTabCalibrationInfo()
         {
+            if (tabCalibrationInfoControl != null)
+                tabCalibrationInfoControl.Dispose();
             tabCalibrationInfo.Controls.Clear();
 
             tabCalibrationInfoControl = new DataRowControl(App);
@@ -210,6 +212,8 @@ namespace APP.Desktop.MainForm.UserControls
         /// </summary>
         private void LoadTabAxisTests()
         {
+            if (tabAxisTestsControl != null)
+                tabAxisTestsControl.Dispose();
             tabAxisTests.Controls.Clear();
 
             tabAxisTestsControl = new DataGridControl(App);
@@ -258,6 +262,8 @@ namespace APP.Desktop.MainForm.UserControls
 
         private void LoadTabLevelTests()
         {
+            if (tabLevelTestsControl != null)
+                tabLevelTestsControl.Dispose();
             tabLevelTests.Controls.Clear();
 
             tabLevelTestsControl = new DataGridControl(App);
@@ -294,6 +300,8 @@ namespace APP.Desktop.MainForm.UserControls
 
         private void LoadTabRemarks()
         {
+            if (tabRemarksControl != null)
+                tabRemarksControl.Dispose();
             tabRemarks.Controls.Clear();
 
             tabRemarksControl = new DataGridControl(App);
