@@ -116,6 +116,10 @@ namespace APP.Desktop.MainForm.UserControls
             // Each load builds a new DataRowControl in place of the previous one rather than
             // refreshing it.
             tabChainInfo.Controls.Clear();
+            if (tabChainInfoControl != null)
+            {
+                tabChainInfoControl.Dispose();
+            }
             tabChainInfoControl = new DataRowControl(App);
             tabChainInfoControl.Location = new System.Drawing.Point(6, 6);
             // Leaves a 6-pixel margin on every side; at the designer size of 709 x 357 the panel
