@@ -75,6 +75,7 @@ namespace APP.Desktop.MainForm.UserControls
             // Clearing first keeps only one DataRowControl on the page; the previous one is
             // dropped and a fresh one is built on every load.
             tabControlPointInfo.Controls.Clear();
+            if (tabControlPointInfoControl != null) tabControlPointInfoControl.Dispose();
 
             tabControlPointInfoControl = new DataRowControl(App);
             tabControlPointInfoControl.Location = new System.Drawing.Point(6, 6);
