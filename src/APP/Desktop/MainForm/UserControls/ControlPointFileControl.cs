@@ -69,6 +69,8 @@ namespace APP.Desktop.MainForm.UserControls
             // Clears the old DataRowControl so repeated selections do not stack controls on the
             // tab page.
             tabControlPointFileInfo.Controls.Clear();
+            if (tabControlPointFileInfoControl != null)
+                tabControlPointFileInfoControl.Dispose();
             tabControlPointFileInfoControl = new DataRowControl(App);
             tabControlPointFileInfoControl.Location = new System.Drawing.Point(6, 6);
             // Leaves a 6 pixel margin on each side, e.g. a 709x357 page gives a 697x345 control at
