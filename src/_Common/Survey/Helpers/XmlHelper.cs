@@ -1,4 +1,5 @@
 using System;
+using System.Security;
 using System.Windows.Forms;
 using System.Xml;
 
@@ -128,14 +129,14 @@ namespace _Common.Survey.Helpers
 
             string result = "";
             // Throws if parentNode has no "selected" attribute or any child lacks nodeName or
-            // attrName; values are joined without escaping.
-            result = "<ComboBox selected=\"" + parentNode.Attributes["selected"].Value + "\">";
+            // attrName; values are escaped before being joined.
+            result = "<ComboBox selected=\"" + SecurityElement.Escape(parentNode.Attributes["selected"].Value) + "\">";
             foreach (XmlNode itemNode in parentNode)
             {
                 result += "<Item displaytext=\"";
-                result += itemNode[nodeName].InnerText;
+                result += SecurityElement.Escape(itemNode[nodeName].InnerText);
                 result += "\" value=\"";
-                result += itemNode.Attributes[attrName].InnerText;
+                result += SecurityElement.Escape(itemNode.Attributes[attrName].InnerText);
                 result += "\"/>";
             }
             result += "</ComboBox>";
