@@ -129,13 +129,12 @@ namespace _Common.Survey.MainForm.MobileControls
 
         /// <summary>
         /// Drops a key that is not in the filter by marking it handled. An empty filter lets every
-        /// key through. Control keys such as backspace are not in any filter, so they are dropped
-        /// too.
+        /// key through. Control keys such as backspace always pass.
         /// </summary>
         protected void FilterKeyPress(System.Windows.Forms.KeyPressEventArgs e, string filter)
         {
             string sc = e.KeyChar.ToString().ToUpper();
-            if (filter.Length > 0 && filter.IndexOf(sc) < 0)
+            if (filter.Length > 0 && !char.IsControl(e.KeyChar) && filter.IndexOf(sc) < 0)
             {
                 e.Handled = true;
             }
@@ -615,9 +614,8 @@ namespace _Common.Survey.MainForm.MobileControls
         {
             if (UpDn.Value < UpDn.Maximum)
             {
-                // Value can overshoot Maximum when Increment does not divide the range evenly.
-                // NumericUpDown then throws ArgumentOutOfRangeException.
-                UpDn.Value += UpDn.Increment;
+                // The step stops at Maximum when Increment does not divide the range evenly.
+                UpDn.Value = System.Math.Min(UpDn.Value + UpDn.Increment, UpDn.Maximum);
             }
             SetMessageBarText("Select Field");
         }
