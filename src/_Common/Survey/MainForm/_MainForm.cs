@@ -171,12 +171,18 @@ namespace _Common.Survey.MainForm
 
         private void _MainForm_KeyPress(object sender, KeyPressEventArgs e)
         {
-            CurrentMobileControl.MainForm_KeyPress(sender, e);
+            if (CurrentMobileControl != null)
+            {
+                CurrentMobileControl.MainForm_KeyPress(sender, e);
+            }
         }
 
         private void _MainForm_KeyDown(object sender, KeyEventArgs e)
         {
-            CurrentMobileControl.MainForm_KeyDown(sender, e);
+            if (CurrentMobileControl != null)
+            {
+                CurrentMobileControl.MainForm_KeyDown(sender, e);
+            }
         }
 
         private void _MainForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)
