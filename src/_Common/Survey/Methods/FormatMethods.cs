@@ -153,14 +153,14 @@ namespace _Common.Survey.Methods
             int decimalIndex = 0;
             decimal staRight = System.Convert.ToDecimal(0.00);
 
-            decimal staIn = System.Convert.ToDecimal(inVal);
+            decimal staIn = decimal.Round(System.Convert.ToDecimal(inVal), 2);
             decimal staInt = 0;
 
             string strRight = "";
             string strOut = "";
 
-            sta100 = (int)(inVal / 100);
-            staByHund = (int)(inVal - (sta100 * 100));
+            sta100 = (int)(staIn / 100);
+            staByHund = (int)(staIn - (sta100 * 100));
             staInt = decimal.Add(System.Convert.ToDecimal(sta100 * 100), System.Convert.ToDecimal(staByHund));
             staRight = decimal.Subtract(staIn, staInt);
 
@@ -569,8 +569,8 @@ namespace _Common.Survey.Methods
 
         /// <summary>
         /// Reverses the packed D.MMSS form. Fewer than four fraction digits are right-padded, so
-        /// "45.1" reads as 45° 10' 0". Digits after the fourth stay in sec as a whole number, so
-        /// "45.07032" gives sec = 32, not 3.2. The method always returns true.
+        /// "45.1" reads as 45° 10' 0". Digits after the fourth are the seconds' fraction, so
+        /// "45.07032" gives sec = 3.2. The method always returns true.
         /// </summary>
         internal bool AngleComponentsFromLandXML(string xml_val, ref int deg, ref int min, ref double sec)
         {
@@ -615,7 +615,7 @@ namespace _Common.Survey.Methods
                         }
                         if (DoubleTryParse(val_comp.Substring(2), out tempVal2))
                         {
-                            sec = tempVal2;
+                            sec = tempVal2 / Math.Pow(10, val_comp.Length - 4);
                         }
                         else
                         {
@@ -806,12 +806,11 @@ namespace _Common.Survey.Methods
                     {
                         display_value = whole_value.Substring(0, decimal_index); 
                     }
-                    // A trailing point, as in "12.", adds no "." here. With decimal_places above 0
-                    // the zeros are then appended straight to the digits ("12000"), so the case is
-                    // left as is.
+                    // A trailing point, as in "12.", still adds the "." so that any zeros follow
+                    // it.
+                    display_value += ".";
                     if (decimal_index + 1 < whole_value.Length)
                     {
-                        display_value += ".";
                         decimal_value = whole_value.Substring(decimal_index + 1);
                     }
                 }
