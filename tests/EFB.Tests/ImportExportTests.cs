@@ -197,6 +197,9 @@ namespace EFB.Tests
                 Assert.True(Ui.Form.Enabled);
                 File.WriteAllText(Output("no-timestamp.xml"), "<LandXML><Project name=\"P1\"/></LandXML>");
                 Ui.Form.ImportLandXML(Output("no-timestamp.xml"));
+                Assert.Equal(new[] { "ProjectName=P1|TimeStamp=now|" }, Rows(Ui.App.Data.Segments, "ProjectName", "TimeStamp"));
+                File.WriteAllText(Output("bad-timestamp.xml"), "<LandXML><Project name=\"P1\"/><Application timeStamp=\"13/45/2026\"/></LandXML>");
+                Ui.Form.ImportLandXML(Output("bad-timestamp.xml"));
                 Assert.True(Ui.Form.Enabled);
                 Assert.DoesNotContain(Ui.Form.CurrentMobileControl.Controls.Cast<System.Windows.Forms.Control>(), control => control is System.Windows.Forms.ProgressBar);
             });

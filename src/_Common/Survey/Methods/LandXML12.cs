@@ -1051,8 +1051,10 @@ namespace _Common.Survey.Methods
             xpath = "/LandXML/Application";
             // Convert.ToDateTime throws on a value that is present but unparsable. A missing
             // attribute yields DateTime.MinValue only if GetAttributeValue returns null, and it
-            // returns "" here, so a file without a timeStamp also throws.
-            DateTime timestamp = Convert.ToDateTime(XmlHelper.GetAttributeValue(LandXMLDoc, xpath, "timeStamp"));
+            // returns "" here, so a file without a timeStamp is stamped with the import time.
+            string timestamp_str = XmlHelper.GetAttributeValue(LandXMLDoc, xpath, "timeStamp");
+            DateTime timestamp = DateTime.Now;
+            if (timestamp_str != "") { timestamp = Convert.ToDateTime(timestamp_str); }
             string version = XmlHelper.GetAttributeValue(LandXMLDoc, xpath, "version");
 
             //Add the unit information
@@ -1147,9 +1149,11 @@ namespace _Common.Survey.Methods
                 App.PBar_Increment();
                 // get data
                 string header_name = XmlHelper.GetAttributeValue(xnode, "./SurveyHeader", "name");
-                // The survey's startTime is used as the calibration timestamp. A missing or
-                // unparsable value makes Convert.ToDateTime throw.
-                DateTime timestamp = Convert.ToDateTime(XmlHelper.GetAttributeValue(xnode, "startTime"));
+                // The survey's startTime is used as the calibration timestamp. An unparsable value
+                // makes Convert.ToDateTime throw; a missing one gives the import time.
+                string timestamp_str = XmlHelper.GetAttributeValue(xnode, "startTime");
+                DateTime timestamp = DateTime.Now;
+                if (timestamp_str != "") { timestamp = Convert.ToDateTime(timestamp_str); }
                 string temperature = XmlHelper.GetAttributeValue(xnode, "./SurveyHeader", "temperature");
                 string pressure = XmlHelper.GetAttributeValue(xnode, "./SurveyHeader", "pressure");
                 string survey_purpose = XmlHelper.GetAttributeValue(xnode, "./SurveyHeader/PurposeOfSurvey", "name");
@@ -1248,7 +1252,9 @@ namespace _Common.Survey.Methods
 
                 // extract the desired data
                 bool unused = XmlHelper.GetAttributeBoolValue(xnode, "unused",false);
-                DateTime timestamp = Convert.ToDateTime(XmlHelper.GetAttributeValue(xnode, "timeStamp"));
+                string timestamp_str = XmlHelper.GetAttributeValue(xnode, "timeStamp");
+                DateTime timestamp = DateTime.Now;
+                if (timestamp_str != "") { timestamp = Convert.ToDateTime(timestamp_str); }
                 // directFace defaults to true when missing, so observations without it are taken
                 // as direct face.
                 string telescope_orient = App.FormatMethods.DirectFaceLandXMLtoOBS(XmlHelper.GetAttributeBoolValue(xnode, "directFace",true));
@@ -1554,7 +1560,9 @@ namespace _Common.Survey.Methods
                 bool unused = XmlHelper.GetAttributeBoolValue(xnode, "unused", false);
 
                 // load observation data
-                DateTime timestamp = Convert.ToDateTime(XmlHelper.GetAttributeValue(xnode, "timeStamp"));
+                string timestamp_str = XmlHelper.GetAttributeValue(xnode, "timeStamp");
+                DateTime timestamp = DateTime.Now;
+                if (timestamp_str != "") { timestamp = Convert.ToDateTime(timestamp_str); }
                 string name = XmlHelper.GetAttributeValue(xnode, "./TargetPoint", "name");
                 string pntref = XmlHelper.GetAttributeValue(xnode, "./TargetPoint", "pntRef");
                 string geometry = XmlHelper.GetAttributeValue(xnode, "./TargetPoint", "pointGeometry");
@@ -1832,21 +1840,22 @@ namespace _Common.Survey.Methods
                         if (comment != "")
                         {
                             bool badd_record = true;
-                            // rstbl is replaced with the remarks under this observation's
+                            // A separate result set holds the remarks under this observation's
                             // cross-reference. The new remark is skipped when one with the same
                             // text, compared case-insensitively, already exists there. Only
                             // remarks keyed to the observation itself are compared.
-                            rstbl = App.Data.Remarks.CreateResultSet("IDX_XRef_ID", App.Data.Observations.TableID + observation_id);
-                            if (rstbl != null)
+                            SqlCeResultSet rsdup = App.Data.Remarks.CreateResultSet("IDX_XRef_ID", App.Data.Observations.TableID + observation_id);
+                            if (rsdup != null)
                             {
-                                while (rstbl.Read())
+                                while (rsdup.Read())
                                 {
-                                    if (comment.ToUpper() == App.Data.Remarks.GetString(rstbl, "Comment").ToUpper())
+                                    if (comment.ToUpper() == App.Data.Remarks.GetString(rsdup, "Comment").ToUpper())
                                     {
                                         badd_record = false;
                                         //matching remark found, don't add this one again
                                     }
                                 }
+                                App.Data.CloseAndDispose(rsdup);
                             }
                             if (badd_record)
                             {
