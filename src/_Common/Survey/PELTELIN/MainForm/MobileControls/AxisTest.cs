@@ -641,7 +641,16 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
             // The horizontal correction is half the gap between the reverse average and the turned
             // direct average, in seconds. It is clamped to plus or minus 999.9 so it fits the
             // six-character field in the remark.
-            double cor_horiz = (avg_horiz_offset - temp_horiz_value) / 2;
+            double horiz_diff = avg_horiz_offset - temp_horiz_value;
+            if (horiz_diff > 648000)
+            {
+                horiz_diff = horiz_diff - 1296000;
+            }
+            else if (horiz_diff < -648000)
+            {
+                horiz_diff = horiz_diff + 1296000;
+            }
+            double cor_horiz = horiz_diff / 2;
             if (cor_horiz > 999.9)
             {
                 cor_horiz = 999.9;
@@ -698,10 +707,9 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
             lblCorH.Text = "COR  H: " + cor_horiz.ToString("#0.0");
             lblCorV.Text = "V: " + cor_vert.ToString("#0.0");
 
-            // Any spread above 3 seconds, or a positive correction above 10, flags the results.
-            // Negative corrections are not tested here.
+            // Any spread above 3 seconds, or a correction above 10 in either direction, flags the results.
             if ((straight_SD > 3) || (horiz_offset_SD > 3) || (horiz_offset_corr_SD > 3) || (horiz_min_corr_SD > 3) ||
-               (cor_horiz > 10) || (cor_vert > 10))
+               (Math.Abs(cor_horiz) > 10) || (Math.Abs(cor_vert) > 10))
             {
                 MessageBarErrorMessage = "CHECK RESULTS!";
             }
