@@ -20,6 +20,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 		private bool SuspendEvents = false;
 		private bool InFCB = false;
 		private string SavedChainName = "";
+		private bool LastSaveSucceeded = false;
 		private string TempList = "";
 		private string CurrentFC = "";
 		private string AliasFC_Temp = "";
@@ -154,18 +155,18 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 
 			switch (c.Name)
 			{
-				// EnteredNewChainName clears SavedChainName, so a restore here happens only when
-				// that method returns before reaching it is not possible; the saved name is put
-				// back only if it is still set.
+				// Leaving the field blank puts the saved name back; otherwise the typed name is
+				// entered, which clears SavedChainName.
 				case "txtChainName":
 					{
-						this.EnteredNewChainName();
-
-						if (this.SavedChainName != "")
+						if (this.SavedChainName != "" && this.txtChainName.Text.Trim() == "")
 						{
 							this.txtChainName.Text = this.SavedChainName;
+							this.SavedChainName = "";
 							return;
 						}
+
+						this.EnteredNewChainName();
 						break;
 					}
 				// Leaving the point prefix saves and then reloads the page so the screen shows
@@ -740,6 +741,8 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 				// Passing true marks the chain as no longer actively edited and clears its point
 				// prefix, which removes it from the roll-forward cycle.
 				SaveCurrentRecord(true);
+				if (!this.LastSaveSucceeded)
+					return;
 
 
 				// need to reload and clear
@@ -776,6 +779,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 		{
 
 			string location = "Record Save Initialize";
+			this.LastSaveSucceeded = false;
 			try
 			{
 				// The id comes from the name in the field, which may differ from LoadedChainID;
@@ -801,6 +805,8 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 				SqlCeResultSet rec = App.Data.Chains.CreatePrimaryResultSet(LoadedChainID);
 				if (App.Data.Read(rec) == false)
 				{
+					App.Data.CloseAndDispose(rec);
+					App.MainForm.PageLoading = false;
 					this.SetMessageBarText("ERROR Not Saved!");
 					return;
 				}
@@ -855,6 +861,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 				location = "Commit Changes";
 				rec.Update();
 				App.Data.CloseAndDispose(rec);
+				this.LastSaveSucceeded = true;
 
 				location = "Add Chains Name";
 
