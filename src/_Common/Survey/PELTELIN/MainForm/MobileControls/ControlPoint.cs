@@ -614,6 +614,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
                 //** From TCPoints
                 txtPointName.Text = App.Data.PointList.GetString(point_dr, "PointName");
                 LastPointName = txtPointName.Text;
+                CurrentPointName = txtPointName.Text.Trim();
                 cboGeometry.SelectedItem = App.Data.PointList.GetString(point_dr, "PointGeometry");
                 cboZone.SelectedItem = App.Data.PointList.GetString(point_dr, "Zone");
                 cboAttribute.SelectedItem = App.Data.PointList.GetString(point_dr, "DTMAttribute");
@@ -1009,6 +1010,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
         internal void ClearCurrentPage()
         {
             LastPointName = "";
+            CurrentPointName = "";
             LoadedControlPointID = "-1";
             LoadedControlPointPointID = "-1";
             txtPointName.Text = "";
@@ -1094,6 +1096,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
                     else if (fetch_msg == "Doesn't exist!")
                     {
                         this.LastPointName = txtPointName.Text;
+                        CurrentPointName = txtPointName.Text;
                         err_msg = "New Point name";
                         MessageBarErrorMessage = err_msg;
                         SetMessageBarText(err_msg);
