@@ -188,9 +188,9 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
                         this.i.Data.ControlPointFiles.SetString(record, "NAD", this.cboNAD.Text);
                         str2 = "Commit New Record";
                         set.Insert(record, DbInsertOptions.KeyValuePropagation);
-                        // The new ID goes into LoadedControlPointFileID only. ActiveCTLFileID is
-                        // not changed here.
+                        // The new ID goes into both LoadedControlPointFileID and ActiveCTLFileID.
                         this.LoadedControlPointFileID = this.i.Data.ControlPointFiles.GetString(set, "ID");
+                        this.i.ActiveCTLFileID = this.LoadedControlPointFileID;
                     }
                     str2 = "Cleanup";
                     this.i.Data.CloseAndDispose(set);
