@@ -57,7 +57,8 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls.FCB
                 {
                     // In dash mode the current text is matched by name or alias; with no match
                     // Find returns a default struct whose Parameters is null.
-                    CurrentFeature = feature_codes.Find(fc => fc.Name == txtFeature.Text || fc.Alias == txtFeature.Text);
+                    string feature_key = txtFeature.Text.Replace("-", "").Trim();
+                    CurrentFeature = feature_codes.Find(fc => string.Equals(fc.Name, feature_key, StringComparison.OrdinalIgnoreCase) || string.Equals(fc.Alias, feature_key, StringComparison.OrdinalIgnoreCase));
                     ParseParameters();
                 }
                 return;
