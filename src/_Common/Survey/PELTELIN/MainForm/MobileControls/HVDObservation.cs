@@ -1452,6 +1452,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 				App.Data.CloseAndDispose(rs_read);
 				SaveInitiatedByPageModify = true;
 				this.PageSave();
+				SaveInitiatedByPageModify = false;
 
 				App.MainForm.LoadInterface();
 				App.MainForm.LoadInterfaceItem("Observation:ObservationID=" + LoadedObservationID + ",ReadingID=" + LoadedReadingID);
