@@ -365,6 +365,8 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
                 return false;
             }
 
+            App.Data.CloseAndDispose(l_reader);
+
             string l_str1 = txtRodA.Text.Trim();
             string l_str2 = txtRodB.Text.Trim();
             string l_str3 = txtRodC.Text.Trim();
