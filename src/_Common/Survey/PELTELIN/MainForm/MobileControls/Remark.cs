@@ -85,9 +85,9 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
         /// </summary>
         internal void PageLoad(string remark_id_string)
         {
+            SqlCeDataReader reader = null;
             try
             {
-                SqlCeDataReader reader;
                 this.LoadedRemarkID = "";
                 reader = this.App.Data.Remarks.CreatePrimaryDataReader(remark_id_string);
                 if (this.App.Data.Read(reader))
@@ -95,7 +95,6 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
                     this.LoadedRemarkID = remark_id_string;
                     this.txtTimeStamp.Text = this.App.Data.Remarks.GetString(reader, "TimeStamp");
                     this.txtRemarks.Text = this.App.Data.Remarks.GetString(reader, "Comment");
-                    this.App.Data.CloseAndDispose(reader);
                 }
                 else
                 {
@@ -107,6 +106,10 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
             catch (Exception exception)
             {
                 MessageBox.Show(exception.Message);
+            }
+            finally
+            {
+                this.App.Data.CloseAndDispose(reader);
             }
         }
 
