@@ -200,7 +200,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 
 
                 // PageLoading stays true while the desktop reloads so event handlers don't load
-                // pages again; on an exception it is left true.
+                // pages again; on an exception it is cleared again.
                 App.MainForm.PageLoading = true;
 
                 l_debug = "Get version value";
@@ -242,6 +242,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
             }
             catch (System.Exception exc)
             {
+                App.MainForm.PageLoading = false;
                 try
                 {
                     // Each l_debug step names the stage that failed in the exception log.
