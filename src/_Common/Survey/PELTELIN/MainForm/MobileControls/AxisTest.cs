@@ -272,8 +272,8 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
                     Observation_Counter = 1;
                 }
 
-                // PageLoading stays true only while the record is written. If an exception is
-                // thrown, the catch block below does not set it back.
+                // PageLoading stays true only while the record is written; the catch block below
+                // sets it back too.
                 App.MainForm.PageLoading = true;
 
                 string time_stamp_string = DateTime.Now.ToString();
@@ -341,6 +341,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
             }
             catch (Exception e)
             {
+                App.MainForm.PageLoading = false;
                 try
                 {
                     // Failures are logged with the last step reached. A second handler covers

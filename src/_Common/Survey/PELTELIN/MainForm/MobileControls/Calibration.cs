@@ -569,6 +569,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
             }
             catch (Exception e)
             {
+                App.MainForm.PageLoading = false;
                 try
                 {
                     App.PollingLog_AddExceptionLog(e.StackTrace, e.Message, "Calibration", "PageSave", stage);

@@ -880,6 +880,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 			}
 			catch (Exception ex)
 			{
+				App.MainForm.PageLoading = false;
 				try
 				{
 					this.App.PollingLog_AddExceptionLog(ex.StackTrace, ex.Message, "Chain", "SaveCurrentRecord", location);

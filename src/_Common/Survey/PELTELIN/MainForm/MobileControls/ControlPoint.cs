@@ -785,6 +785,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
             }
             catch (Exception ex)
             {
+                App.MainForm.PageLoading = false;
                 try
                 {
                     App.PollingLog_AddExceptionLog(ex.StackTrace, ex.Message, "ControlPoint", "SaveCurrentRecord", error_point);

@@ -187,7 +187,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
                         this.i.Data.ControlPointFiles.SetString(record, "NGVD", this.cboNGVD.Text);
                         this.i.Data.ControlPointFiles.SetString(record, "NAD", this.cboNAD.Text);
                         str2 = "Commit New Record";
-                        set.Insert(record, DbInsertOptions.KeyValuePropagation);
+                        set.Insert(record, DbInsertOptions.PositionOnInsertedRow | DbInsertOptions.KeyValuePropagation);
                         // The new ID goes into both LoadedControlPointFileID and ActiveCTLFileID.
                         this.LoadedControlPointFileID = this.i.Data.ControlPointFiles.GetString(set, "ID");
                         this.i.ActiveCTLFileID = this.LoadedControlPointFileID;

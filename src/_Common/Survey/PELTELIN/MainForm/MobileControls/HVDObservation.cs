@@ -1273,8 +1273,8 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 
 					SetMessageBarText("Saved");
 					txtMessageBar.Focus();
-					// PageLoading is reset only on the path that writes a reading. Earlier returns
-					// and exceptions leave it as it was.
+					// PageLoading is reset on the path that writes a reading and on an exception.
+					// Earlier returns leave it as it was.
 					App.MainForm.PageLoading = false;
 				}
 				#endregion
@@ -1283,6 +1283,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 			}
 			catch (System.Exception ex)
 			{
+				App.MainForm.PageLoading = false;
 				// The exception handling has its own try block so that a failure while logging
 				// still shows a message rather than escaping.
 				try

@@ -329,6 +329,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
             }
             catch (System.Exception exc)
             {
+                App.MainForm.PageLoading = false;
                 try
                 {
                     App.PollingLog_AddExceptionLog(exc.StackTrace, exc.Message, "LevelTest", "PageSave", l_debug);

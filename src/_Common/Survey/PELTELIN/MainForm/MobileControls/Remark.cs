@@ -161,9 +161,9 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
                         this.App.Data.Remarks.SetInteger(record, "XRef_Parent_ID", -1);
                     }
                     str3 = "Commit New Record";
-                    // KeyValuePropagation lets the generated ID be read from the result set
-                    // straight after the insert.
-                    resultSet.Insert(record, DbInsertOptions.KeyValuePropagation);
+                    // Positioning on the inserted row lets the generated ID be read from the
+                    // result set straight after the insert.
+                    resultSet.Insert(record, DbInsertOptions.PositionOnInsertedRow | DbInsertOptions.KeyValuePropagation);
                     this.LoadedRemarkID = this.App.Data.Remarks.GetString(resultSet, "ID");
                     this.App.ActiveRemarkID = this.LoadedRemarkID;
                     str3 = "Cleanup";
@@ -205,6 +205,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
             }
             catch (Exception exception)
             {
+                this.App.MainForm.PageLoading = false;
                 // Logging has its own handler, so the user still sees a message when logging
                 // fails.
                 try

@@ -931,9 +931,9 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
                 App.Data.Setups.SetInteger(rec, "Point_ID", new_point_id);
                 App.Data.Setups.SetDateTime(rec, "TimeStamp", time_stamp);
                 App.Data.Setups.SetDouble(rec, "InstrumentHeight", txtInstrument.Text);
-                // Key propagation makes the generated ID readable from the result set right after
-                // the insert.
-                rset.Insert(rec, DbInsertOptions.KeyValuePropagation);
+                // Positioning on the inserted row makes the generated ID readable from the result
+                // set right after the insert.
+                rset.Insert(rec, DbInsertOptions.PositionOnInsertedRow | DbInsertOptions.KeyValuePropagation);
                 LoadedSetupID = App.Data.Setups.GetString(rset, "ID");
                 LoadedCalibrationID = calibration_id;
                 dumpstr = dumpstr + " LoadedSetupID=" + LoadedSetupID;
@@ -991,6 +991,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
             }
             catch (Exception exc)
             {
+                App.MainForm.PageLoading = false;
                 // The log call is wrapped on its own so a failure while reporting still shows a
                 // message.
                 try
@@ -1035,6 +1036,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 
             SaveInitiatedByPageModify = true;
             PageSave();
+            SaveInitiatedByPageModify = false;
             SetMessageBarFocus();
         }
 

@@ -1068,8 +1068,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
                     return false;
                 }
                 error = "Get Time Stamp";
-                // PageLoading is set here and cleared only on the success path; an exception
-                // leaves it set.
+                // PageLoading is set here and cleared on the success path and on an exception.
                 App.MainForm.PageLoading = true;
                 string Now = System.DateTime.Now.ToString();
                 int key = 0;
@@ -1359,6 +1358,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 
             catch (Exception e)
             {
+                App.MainForm.PageLoading = false;
                 try
                 {
                     App.PollingLog_AddExceptionLog(e.StackTrace, e.Message, "Taping", "SaveCurrentRecord", error);
