@@ -1028,6 +1028,8 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
                 PtDr = App.Data.PointList.CreateDataReader("IDX_PointName", new object[] { txtOccupied.Text });
                 if (App.Data.Read(PtDr))
                     oid = App.Data.PointList.GetString(PtDr, "ID");
+                if (PtDr != null)
+                    App.Data.CloseAndDispose(PtDr);
 
                 //Get Backsight Point Reference
                 error = "Get Backsight Point ID";
