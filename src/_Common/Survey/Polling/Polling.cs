@@ -311,6 +311,8 @@ namespace _Common.Survey.Polling
             // Each shot gets the full Timeout_Delay ticks. At the 1000 ms interval set above, the
             // default of 10 means about ten seconds before the shot is abandoned.
             TIMEOUT_COUNT = 0;
+            READY = false;
+            Shot_Successful = false;
             Cancelled = false;
             ReceiveString = "";
 
@@ -612,8 +614,8 @@ namespace _Common.Survey.Polling
 
         private void Polling_TIMEOUT_COUNTER()
         {
-            // Only the known drivers advance the count, so Timeout_Delay is measured in timer
-            // ticks of these drivers alone.
+            // Every tick advances the count, so Timeout_Delay is measured in timer ticks for
+            // known and unknown drivers alike.
             switch (Driver)
             {
                 case "TopconGTS":
@@ -637,6 +639,7 @@ namespace _Common.Survey.Polling
                     break;
 
                 default:
+                    TIMEOUT_COUNT++;
                     Error_Msg = "Driver Cancel Command Undefined.";
                     break;
             }
@@ -829,7 +832,7 @@ namespace _Common.Survey.Polling
                     //Validate input string
                     function = "Validate string.";
                     App.PollingLog_ProcessingWaypoint("TopconGTS", "TopconGTSReceived", function);
-                    TopconGTS_ValidateStr(str_value);
+                    Shot_Successful = TopconGTS_ValidateStr(str_value);
                     // READY ends the wait whether or not validation succeeded. A failed parse
                     // shows up only through Error_Msg.
                     READY = true;
@@ -843,15 +846,21 @@ namespace _Common.Survey.Polling
 
                 //Stop the gun from slewing
                 //Stop Continuous Slew
-                byte[] out_data = App.FormatMethods.ConvertStringToByteArray("N078\\003\\013\\010");
-                function = "Send Stop command 1.";
-                App.PollingLog_AddSendCommandLog("TopconGTS", "TopconGTSReceived", function, "N078\\003\\013\\010");
-                COM1.Write(out_data, 0, out_data.Length);
-                //Reset gun to HV Mode
-                out_data = App.FormatMethods.ConvertStringToByteArray("Z10091\\003\\013\\010");
-                function = "Send HV standby command.";
-                App.PollingLog_AddSendCommandLog("TopconGTS", "TopconGTSReceived", function, "Z10091\\003\\013\\010");
-                COM1.Write(out_data, 0, out_data.Length);
+                try
+                {
+                    byte[] out_data = App.FormatMethods.ConvertStringToByteArray("N078\\003\\013\\010");
+                    function = "Send Stop command 1.";
+                    App.PollingLog_AddSendCommandLog("TopconGTS", "TopconGTSReceived", function, "N078\\003\\013\\010");
+                    COM1.Write(out_data, 0, out_data.Length);
+                    //Reset gun to HV Mode
+                    out_data = App.FormatMethods.ConvertStringToByteArray("Z10091\\003\\013\\010");
+                    function = "Send HV standby command.";
+                    App.PollingLog_AddSendCommandLog("TopconGTS", "TopconGTSReceived", function, "Z10091\\003\\013\\010");
+                    COM1.Write(out_data, 0, out_data.Length);
+                }
+                catch
+                {
+                }
 
                 if (COM1.IsOpen)
                 {
@@ -903,15 +912,21 @@ namespace _Common.Survey.Polling
             {
                 App.PollingLog_AddExceptionLog(ex.StackTrace, ex.Message, "TopconGTS", "TopconGTS_ResetGun", function);
                 //Stop Continuous Slew
-                byte[] out_data = App.FormatMethods.ConvertStringToByteArray("N078\\003\\013\\010");
-                function = "Send Stop command 1.";
-                App.PollingLog_AddSendCommandLog("TopconGTS", "TopconGTS_ResetGun", function, "N078\\003\\013\\010");
-                COM1.Write(out_data, 0, out_data.Length);
-                //Reset gun to HV Mode
-                out_data = App.FormatMethods.ConvertStringToByteArray("Z10091\\003\\013\\010");
-                function = "Send HV standby command.";
-                App.PollingLog_AddSendCommandLog("TopconGTS", "TopconGTS_ResetGun", function, "Z10091\\003\\013\\010");
-                COM1.Write(out_data, 0, out_data.Length);
+                try
+                {
+                    byte[] out_data = App.FormatMethods.ConvertStringToByteArray("N078\\003\\013\\010");
+                    function = "Send Stop command 1.";
+                    App.PollingLog_AddSendCommandLog("TopconGTS", "TopconGTS_ResetGun", function, "N078\\003\\013\\010");
+                    COM1.Write(out_data, 0, out_data.Length);
+                    //Reset gun to HV Mode
+                    out_data = App.FormatMethods.ConvertStringToByteArray("Z10091\\003\\013\\010");
+                    function = "Send HV standby command.";
+                    App.PollingLog_AddSendCommandLog("TopconGTS", "TopconGTS_ResetGun", function, "Z10091\\003\\013\\010");
+                    COM1.Write(out_data, 0, out_data.Length);
+                }
+                catch
+                {
+                }
 
                 if (COM1.IsOpen)
                 {
@@ -1253,7 +1268,7 @@ namespace _Common.Survey.Polling
 
                     //Validate input string
                     function = "Validate string.";
-                    LeicaTPS_GSI_ValidateStr(str_value);
+                    Shot_Successful = LeicaTPS_GSI_ValidateStr(str_value);
                     READY = true;
                     function = "Success.";
                     App.PollingLog_ProcessingWaypoint("LeicaTPS_GSI", "LeicaTPS_GSIReceived", function);
@@ -1581,7 +1596,7 @@ namespace _Common.Survey.Polling
 
                     //Validate input string
                     function = "Validate string.";
-                    LeicaTPS_GeoCom_ValidateStr(str_value);
+                    Shot_Successful = LeicaTPS_GeoCom_ValidateStr(str_value);
                     READY = true;
                     function = "Success.";
                     App.PollingLog_ProcessingWaypoint("LeicaTPS_GeoCom", "LeicaTPS_GeoComReceived", function);
@@ -1932,7 +1947,7 @@ namespace _Common.Survey.Polling
                     function = "Assign ReceiveString.";
                     this.ReceiveString = str_value; //This has to be here
                     function = "Validate string.";
-                    LeicaNA_GSI_ValidateStr(str_value);
+                    Shot_Successful = LeicaNA_GSI_ValidateStr(str_value);
                     READY = true;
                     function = "Success.";
                     App.PollingLog_ProcessingWaypoint("LeicaNA_GSI", "LeicaNA_GSIReceived", function);
@@ -2140,7 +2155,7 @@ namespace _Common.Survey.Polling
 
                     //Validate input string
                     function = "Validate string.";
-                    SOKKIA_SET_Series_ValidateStr(str_value);
+                    Shot_Successful = SOKKIA_SET_Series_ValidateStr(str_value);
                     READY = true;
                     function = "Success.";
                     App.PollingLog_ProcessingWaypoint("SOKKIA_SET_Series", "SOKKIA_SET_SeriesReceived", function);
