@@ -765,7 +765,7 @@ namespace _Common.Survey
             }
             if(recordType == "OD99")
             {
-                if(ActiveRemarkRefTable == Data.ObservationReadings.TableID)
+                if(OD99RefTable == Data.ObservationReadings.TableID)
                 {
                     if(ActiveReadingID == "-1")
                     {
