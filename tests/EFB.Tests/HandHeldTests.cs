@@ -109,6 +109,13 @@ namespace EFB.Tests
             SetUp();
             Assert.Equal(new[] { "5.12" }, Rows("Setups", "InstrumentHeight"));
             Assert.Equal(new[] { "CP1|IRON_ROD|IR|measured|1" }, Rows("PointList", "PointName,PointRefName,FeatureCode,Role,Count"));
+            // A modify answered No leaves the setup as it was, and the next save is a plain one.
+            Ui.Run(delegate { Ui.Form.LoadInterfaceItem("Setup:SetupID=1", true); Ui.Form.ActivateCurrentMobileControl(true); });
+            Ui.Answer = "No";
+            Ui.Type("6");
+            Ui.Answer = "Yes";
+            Ui.Type("I2\r0");
+            Assert.Equal(new[] { "5.12|", "2|" }, Rows("Setups", "InstrumentHeight,Modified"));
         }
 
         /// <summary>
@@ -180,6 +187,11 @@ namespace EFB.Tests
             Assert.Equal(new[] { "EP1|CP|EP|CP1-2|CP1,CP2|True" }, Rows("Chains", "Name,PointPrefix,FeatureCode,ShorthandList,ExpandedList,ActiveEdit"));
             Assert.Equal("Chain", Ui.Form.CurrentMobileControlName);
             Assert.Equal("EP1", Ui.Run(() => Text("txtChainName")));
+            // Leaving the tapped name field without typing puts the name back.
+            Tap("txtChainName");
+            Tap("txtFeature");
+            Assert.Equal("EP1|CP", Ui.Run(() => Text("txtChainName") + "|" + Text("txtPoint")));
+            Tap("txtMessageBar");
             Ui.Type("J");
             Assert.Equal("HVDObservation", Ui.Form.CurrentMobileControlName);
         }
@@ -308,8 +320,8 @@ namespace EFB.Tests
             Assert.Equal("Error: X >= U", Ui.App.ValidateRodReadings("X", "2", "3", ""));
             Assert.Equal("Error: L >= X", Ui.App.ValidateRodReadings("L", "3", "2", "2.5"));
             Assert.Equal("Error: Not a Number!", Ui.App.ValidateRodReadings("U", "A", "2", "1"));
-            Ui.Type("A31\rB1\r");
-            Assert.Equal("", Ui.Run(() => Text("txtRodA")));
+            Ui.Type("A31\rB1\rC2.\r");
+            Assert.Equal("|2.000 ", Ui.Run(() => Text("txtRodA") + "|" + Text("txtRodC")));
             Ui.Type("0");
             Assert.Equal("MSG> Incomplete Data!", Bar());
             Assert.Empty(Rows("LevelTests", "ID"));
