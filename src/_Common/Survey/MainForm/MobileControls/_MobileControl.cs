@@ -62,7 +62,7 @@ namespace _Common.Survey.MainForm.MobileControls
         /// The application object, used for the main form and for the parse and format helpers in
         /// FormatMethods.
         /// </summary>
-        protected _Application i;
+        protected _Application App;
 		protected bool EditEnabled;
 		/// <summary>
 		/// Error text waiting to be shown. The next focus change on a field or on the message bar
@@ -75,7 +75,7 @@ namespace _Common.Survey.MainForm.MobileControls
 		#region Initialize, Activate MobileControl
 		internal _MobileControl(_Application app):base()
 		{
-			i = app;
+			App = app;
 			InitializeComponent();
             AutoScaleMode = AutoScaleMode.Inherit;
         }
@@ -88,7 +88,7 @@ namespace _Common.Survey.MainForm.MobileControls
 		{
 			if(set_focus)
 			{
-				i.MainForm.Focus();
+				App.MainForm.Focus();
 				this.Focus();
 				txtMessageBar.Focus();
 			}
@@ -158,7 +158,7 @@ namespace _Common.Survey.MainForm.MobileControls
             PBar.BringToFront();
             this.Controls.Add(PBar);
             PBar.BringToFront();
-            i.MainForm.Enabled = false;
+            App.MainForm.Enabled = false;
             return PBar;
         }
 
@@ -166,7 +166,7 @@ namespace _Common.Survey.MainForm.MobileControls
         {
             // Re-enables the main form before removing the bar, so input comes back even if
             // removal does nothing. PBar is only taken out of Controls here.
-            i.MainForm.Enabled = true;
+            App.MainForm.Enabled = true;
             this.Controls.Remove(PBar);
         }
 
@@ -787,7 +787,7 @@ namespace _Common.Survey.MainForm.MobileControls
             }
             string isoCode = "";
             string message = "";
-            if (i.FormatMethods.ValidateFeatureCode(feature_text, feature_geometry, i.Project_Units, out isoCode, out message))
+            if (App.FormatMethods.ValidateFeatureCode(feature_text, feature_geometry, App.Project_Units, out isoCode, out message))
             {
                 feature_text = isoCode;
                 MessageBarErrorMessage = message;
@@ -809,7 +809,7 @@ namespace _Common.Survey.MainForm.MobileControls
 				return true;
 			}
 			int val = 0;
-			if (i.FormatMethods.IntTryParse(temperature, out val) && val >= 0 && val <= 120)
+			if (App.FormatMethods.IntTryParse(temperature, out val) && val >= 0 && val <= 120)
 			{
 				return true;
 			}
@@ -824,7 +824,7 @@ namespace _Common.Survey.MainForm.MobileControls
 				return true;
 			}
 			double val = 0;
-			if (i.FormatMethods.DoubleTryParse(pressure, out val) && val >= 20 && val <= 34)
+			if (App.FormatMethods.DoubleTryParse(pressure, out val) && val >= 20 && val <= 34)
 			{
 				return true;
 			}
@@ -839,7 +839,7 @@ namespace _Common.Survey.MainForm.MobileControls
 				return true;
 			}
 			int val = 0;
-			if (i.FormatMethods.IntTryParse(edm_error, out val) && val >= 0 && val <= 30)
+			if (App.FormatMethods.IntTryParse(edm_error, out val) && val >= 0 && val <= 30)
 			{
 				return true;
 			}
@@ -854,7 +854,7 @@ namespace _Common.Survey.MainForm.MobileControls
 				return true;
 			}
 			int val = 0;
-			if (i.FormatMethods.IntTryParse(edm_ppm, out val) && val >= 0 && val <= 50)
+			if (App.FormatMethods.IntTryParse(edm_ppm, out val) && val >= 0 && val <= 50)
 			{
 				return true;
 			}
@@ -869,7 +869,7 @@ namespace _Common.Survey.MainForm.MobileControls
 				return true;
 			}
 			int val = 0;
-			if (i.FormatMethods.IntTryParse(stadia, out val) && val >= 0 && val <= 500)
+			if (App.FormatMethods.IntTryParse(stadia, out val) && val >= 0 && val <= 500)
 			{
 				return true;
 			}
@@ -884,7 +884,7 @@ namespace _Common.Survey.MainForm.MobileControls
 				return true;
 			}
             double val = 0;
-            if (i.FormatMethods.DoubleTryParse(instrument_height, out val)
+            if (App.FormatMethods.DoubleTryParse(instrument_height, out val)
                 && val >= -12 && val <= 15)
             {
                 return true;
@@ -900,7 +900,7 @@ namespace _Common.Survey.MainForm.MobileControls
 				return true;
 			}
 			double val = 0;
-			if (i.FormatMethods.DoubleTryParse(target_height, out val) && val >= -30 && val <= 100) 
+			if (App.FormatMethods.DoubleTryParse(target_height, out val) && val >= -30 && val <= 100) 
 			{
 				return true;
 			}
@@ -915,7 +915,7 @@ namespace _Common.Survey.MainForm.MobileControls
 				return true;
 			}
 			double val = 0;
-			if (i.FormatMethods.DoubleTryParse(level_reading, out val) && val >= 0 && val <= 30)
+			if (App.FormatMethods.DoubleTryParse(level_reading, out val) && val >= 0 && val <= 30)
 			{
 				return true;
 			}
@@ -937,7 +937,7 @@ namespace _Common.Survey.MainForm.MobileControls
 			int deg = 0;
 			int min = 0;
 			int sec = 0;
-			i.FormatMethods.DisplayAngleToComponents(horizontal, out deg, out min, out sec, false);
+			App.FormatMethods.DisplayAngleToComponents(horizontal, out deg, out min, out sec, false);
 			if (deg >= 360)
 			{
 				MessageBarErrorMessage = "ERROR Horz. Deg.";
@@ -970,7 +970,7 @@ namespace _Common.Survey.MainForm.MobileControls
 			int deg = 0;
 			int min = 0;
 			int sec = 0;
-			i.FormatMethods.DisplayAngleToComponents(vertical, out deg, out min, out sec, false);
+			App.FormatMethods.DisplayAngleToComponents(vertical, out deg, out min, out sec, false);
 			if (deg >= 360)
 			{
 				MessageBarErrorMessage = "ERROR Vert. Deg.";
@@ -1018,7 +1018,7 @@ namespace _Common.Survey.MainForm.MobileControls
                     return false;
                 }
             }
-            distance = i.FormatMethods.DisplayDistanceAndType(distance, 3, defaultType);
+            distance = App.FormatMethods.DisplayDistanceAndType(distance, 3, defaultType);
             string[] parts = distance.Split(' ');
             if (parts.Length < 2)
             {
@@ -1026,7 +1026,7 @@ namespace _Common.Survey.MainForm.MobileControls
                 return false;
             }
             double val = 0;
-            if (!i.FormatMethods.DoubleTryParse(parts[0], out val))
+            if (!App.FormatMethods.DoubleTryParse(parts[0], out val))
             {
                 MessageBarErrorMessage = MaxError;
                 return false;
@@ -1042,7 +1042,7 @@ namespace _Common.Survey.MainForm.MobileControls
                 return false;
             }
             distance = val.ToString() + " " + parts[1];
-            distance = i.FormatMethods.DisplayDistanceAndType(distance, 2, defaultType);
+            distance = App.FormatMethods.DisplayDistanceAndType(distance, 2, defaultType);
             return true;
         }
 
@@ -1081,7 +1081,7 @@ namespace _Common.Survey.MainForm.MobileControls
 				target = target + "." + inches;
 			}
 			double val = 0;
-			if (!i.FormatMethods.DoubleTryParse(target, out val))
+			if (!App.FormatMethods.DoubleTryParse(target, out val))
 			{
 				MessageBarErrorMessage = RangeError;
 				return false;
@@ -1109,7 +1109,7 @@ namespace _Common.Survey.MainForm.MobileControls
 			{
 				return true;
 			}
-            eccentricity = i.FormatMethods.DisplayDistanceAndType(eccentricity, 3, "F");
+            eccentricity = App.FormatMethods.DisplayDistanceAndType(eccentricity, 3, "F");
             string[] parts = eccentricity.Split(' ');
             if (parts.Length < 2)
             {
@@ -1117,7 +1117,7 @@ namespace _Common.Survey.MainForm.MobileControls
                 return false;
             }
             double val = 0;
-            if (!i.FormatMethods.DoubleTryParse(parts[0], out val))
+            if (!App.FormatMethods.DoubleTryParse(parts[0], out val))
             {
                 MessageBarErrorMessage = MaxError;
                 return false;
@@ -1131,7 +1131,7 @@ namespace _Common.Survey.MainForm.MobileControls
                 return false;
             }
             eccentricity = val.ToString() + " " + parts[1];
-            eccentricity = i.FormatMethods.DisplayDistanceAndType(eccentricity, 2, "F");
+            eccentricity = App.FormatMethods.DisplayDistanceAndType(eccentricity, 2, "F");
             return true;
         }
 
@@ -1168,7 +1168,7 @@ namespace _Common.Survey.MainForm.MobileControls
 			}
 			station = stat;
 			if (plus != "") station = station + "+" + plus;
-			double val = i.FormatMethods.ConvertStationTextToValue(station);
+			double val = App.FormatMethods.ConvertStationTextToValue(station);
 			val *= 100;
 			val = System.Math.Round(val);
 			val /= 100;
@@ -1177,7 +1177,7 @@ namespace _Common.Survey.MainForm.MobileControls
 				MessageBarErrorMessage = MaxError;
 				return false;
 			}
-			station = i.FormatMethods.ConvertStationValueToText(val);
+			station = App.FormatMethods.ConvertStationValueToText(val);
 			return true;
 		}
 
@@ -1198,7 +1198,7 @@ namespace _Common.Survey.MainForm.MobileControls
 			{
 				defaultType = "L";
 			}
-			offset = i.FormatMethods.DisplayDistanceAndType(offset, 3, defaultType);
+			offset = App.FormatMethods.DisplayDistanceAndType(offset, 3, defaultType);
 			string[] parts = offset.Split(' ');
 			// This tests the length of the string, not the part count. parts[1] below needs the
 			// formatted text to contain a space.
@@ -1208,7 +1208,7 @@ namespace _Common.Survey.MainForm.MobileControls
 				return false;
 			}
 			double val = 0;
-			if (!i.FormatMethods.DoubleTryParse(parts[0], out val))
+			if (!App.FormatMethods.DoubleTryParse(parts[0], out val))
 			{
 				MessageBarErrorMessage = MaxError;
 				return false;
@@ -1222,7 +1222,7 @@ namespace _Common.Survey.MainForm.MobileControls
 				return false;
 			}
 			offset = val.ToString() + " " + parts[1];
-            offset = i.FormatMethods.GetValidOffsetDisplay(offset, 2);
+            offset = App.FormatMethods.GetValidOffsetDisplay(offset, 2);
 			return true;
 		}
 
@@ -1404,7 +1404,7 @@ namespace _Common.Survey.MainForm.MobileControls
 		{
 			if (this.Polling != null) { SetMessageBarText("Gun Already Busy"); return; }
 
-			this.Polling = new _Common.Survey.Polling.Polling(i);
+			this.Polling = new _Common.Survey.Polling.Polling(App);
 			if (this.Polling.Cancelled)
 			{
 				SetMessageBarText(this.Polling.StatusMessage);
@@ -1434,10 +1434,10 @@ namespace _Common.Survey.MainForm.MobileControls
 		private void PagePoll_PollingFinishedEvent()
 		{
 			string page = GetType().Name;
-			i.PollingLog_ProcessingWaypoint(page, "PagePoll_PollingFinishedEvent", "Update form with results.");
+			App.PollingLog_ProcessingWaypoint(page, "PagePoll_PollingFinishedEvent", "Update form with results.");
 			if (this.Polling.Cancelled)
 			{
-				i.PollingLog_ProcessingWaypoint(page, "PagePoll_PollingFinishedEvent", "Polling Canceled.");
+				App.PollingLog_ProcessingWaypoint(page, "PagePoll_PollingFinishedEvent", "Polling Canceled.");
 				DisplayPollingMessage();
 				this.Polling = null;
 				return;
@@ -1445,7 +1445,7 @@ namespace _Common.Survey.MainForm.MobileControls
 
 			PollingFinished();
 			DisplayPollingMessage();
-			i.PollingLog_ProcessingWaypoint(page, "PagePoll_PollingFinishedEvent", "Reset Polling object.");
+			App.PollingLog_ProcessingWaypoint(page, "PagePoll_PollingFinishedEvent", "Reset Polling object.");
 			this.Polling = null;
 		}
 

@@ -9,11 +9,11 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
         internal string LoadedControlPointFileID = "";
 
         /// <summary>
-        /// The application object is kept in i, which every other member uses.
+        /// The application object is kept in App, which every other member uses.
         /// </summary>
         internal ControlPointSettings(_Application app) : base(app)
         {
-            this.i = app;
+            this.App = app;
             this.InitializeComponent();
             this.AutoScaleMode = AutoScaleMode.Inherit;
             // 0x42 limits the project name to 66 characters.
@@ -28,22 +28,22 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
         internal override void InitializeControl()
         {
             string[] strArray = new string[] { "" };
-            strArray = this.i.Settings_XML.SelectSingleNode("/EFBMetaData/HandheldForms/ControlPointSettings/Units").InnerText.Split(new char[] { ',' });
+            strArray = this.App.Settings_XML.SelectSingleNode("/EFBMetaData/HandheldForms/ControlPointSettings/Units").InnerText.Split(new char[] { ',' });
             for (int i = 0; i < strArray.Length; i++)
             {
                 this.cboUnits.Items.Add(strArray[i]);
             }
-            strArray = this.i.Settings_XML.SelectSingleNode("/EFBMetaData/HandheldForms/ControlPointSettings/StatePlaneCode").InnerText.Split(new char[] { ',' });
+            strArray = this.App.Settings_XML.SelectSingleNode("/EFBMetaData/HandheldForms/ControlPointSettings/StatePlaneCode").InnerText.Split(new char[] { ',' });
             for (int i = 0; i < strArray.Length; i++)
             {
                 this.cboStatePlane.Items.Add(strArray[i]);
             }
-            strArray = this.i.Settings_XML.SelectSingleNode("/EFBMetaData/HandheldForms/ControlPointSettings/NAD").InnerText.Split(new char[] { ',' });
+            strArray = this.App.Settings_XML.SelectSingleNode("/EFBMetaData/HandheldForms/ControlPointSettings/NAD").InnerText.Split(new char[] { ',' });
             for (int i = 0; i < strArray.Length; i++)
             {
                 this.cboNAD.Items.Add(strArray[i]);
             }
-            strArray = this.i.Settings_XML.SelectSingleNode("/EFBMetaData/HandheldForms/ControlPointSettings/NGVD").InnerText.Split(new char[] { ',' });
+            strArray = this.App.Settings_XML.SelectSingleNode("/EFBMetaData/HandheldForms/ControlPointSettings/NGVD").InnerText.Split(new char[] { ',' });
             for (int i = 0; i < strArray.Length; i++)
             {
                 this.cboNGVD.Items.Add(strArray[i]);
@@ -81,8 +81,8 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
         {
             if (keychar == ((char) 13).ToString())
             {
-                this.i.MainForm.ShowMobileControl("Switchboard", true);
-                this.i.MainForm.LoadDesktopInterfaceItem("Switchboard");
+                this.App.MainForm.ShowMobileControl("Switchboard", true);
+                this.App.MainForm.LoadDesktopInterfaceItem("Switchboard");
                 return true;
             }
             string str = keychar;
@@ -104,18 +104,18 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
             {
                 SqlCeDataReader reader;
                 this.LoadedControlPointFileID = "";
-                this.i.ActiveCTLFileID = "";
-                reader = this.i.Data.ControlPointFiles.CreatePrimaryDataReader();
-                if (this.i.Data.Read(reader))
+                this.App.ActiveCTLFileID = "";
+                reader = this.App.Data.ControlPointFiles.CreatePrimaryDataReader();
+                if (this.App.Data.Read(reader))
                 {
-                    this.LoadedControlPointFileID = this.i.Data.ControlPointFiles.GetString(reader, "ID");
-                    this.i.ActiveCTLFileID = this.LoadedControlPointFileID;
-                    this.txtProjectName.Text = this.i.Data.ControlPointFiles.GetString(reader, "ProjectName");
-                    this.cboStatePlane.Text = this.i.Data.ControlPointFiles.GetString(reader, "StatePlaneCode");
-                    this.cboUnits.Text = this.i.Data.ControlPointFiles.GetString(reader, "Units");
-                    this.cboNAD.Text = this.i.Data.ControlPointFiles.GetString(reader, "NAD");
-                    this.cboNGVD.Text = this.i.Data.ControlPointFiles.GetString(reader, "NGVD");
-                    this.i.Data.CloseAndDispose(reader);
+                    this.LoadedControlPointFileID = this.App.Data.ControlPointFiles.GetString(reader, "ID");
+                    this.App.ActiveCTLFileID = this.LoadedControlPointFileID;
+                    this.txtProjectName.Text = this.App.Data.ControlPointFiles.GetString(reader, "ProjectName");
+                    this.cboStatePlane.Text = this.App.Data.ControlPointFiles.GetString(reader, "StatePlaneCode");
+                    this.cboUnits.Text = this.App.Data.ControlPointFiles.GetString(reader, "Units");
+                    this.cboNAD.Text = this.App.Data.ControlPointFiles.GetString(reader, "NAD");
+                    this.cboNGVD.Text = this.App.Data.ControlPointFiles.GetString(reader, "NGVD");
+                    this.App.Data.CloseAndDispose(reader);
                 }
                 else
                 {
@@ -158,18 +158,18 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
             string str2 = "Save Initialize";
             try
             {
-                this.i.MainForm.PageLoading = true;
-                SqlCeResultSet set = this.i.Data.ControlPointFiles.CreatePrimaryResultSet(this.i.ActiveCTLFileID);
+                this.App.MainForm.PageLoading = true;
+                SqlCeResultSet set = this.App.Data.ControlPointFiles.CreatePrimaryResultSet(this.App.ActiveCTLFileID);
                 if (set != null)
                 {
                     if (set.Read())
                     {
                         str2 = "Save Existing Data";
-                        this.i.Data.ControlPointFiles.SetString(set, "ProjectName", this.txtProjectName.Text);
-                        this.i.Data.ControlPointFiles.SetString(set, "Units", this.cboUnits.Text);
-                        this.i.Data.ControlPointFiles.SetString(set, "StatePlaneCode", this.cboStatePlane.Text);
-                        this.i.Data.ControlPointFiles.SetString(set, "NGVD", this.cboNGVD.Text);
-                        this.i.Data.ControlPointFiles.SetString(set, "NAD", this.cboNAD.Text);
+                        this.App.Data.ControlPointFiles.SetString(set, "ProjectName", this.txtProjectName.Text);
+                        this.App.Data.ControlPointFiles.SetString(set, "Units", this.cboUnits.Text);
+                        this.App.Data.ControlPointFiles.SetString(set, "StatePlaneCode", this.cboStatePlane.Text);
+                        this.App.Data.ControlPointFiles.SetString(set, "NGVD", this.cboNGVD.Text);
+                        this.App.Data.ControlPointFiles.SetString(set, "NAD", this.cboNAD.Text);
                         str2 = "Commit Update of Existing Record";
                         set.Update();
                     }
@@ -178,29 +178,29 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
                         str2 = "Create New Record";
                         // The insert needs the full table result set, so set is replaced before
                         // the record is created.
-                        set = this.i.Data.ControlPointFiles.CreatePrimaryResultSet();
+                        set = this.App.Data.ControlPointFiles.CreatePrimaryResultSet();
                         SqlCeUpdatableRecord record = set.CreateRecord();
                         str2 = "Set New Record Values";
-                        this.i.Data.ControlPointFiles.SetString(record, "ProjectName", this.txtProjectName.Text);
-                        this.i.Data.ControlPointFiles.SetString(record, "Units", this.cboUnits.Text);
-                        this.i.Data.ControlPointFiles.SetString(record, "StatePlaneCode", this.cboStatePlane.Text);
-                        this.i.Data.ControlPointFiles.SetString(record, "NGVD", this.cboNGVD.Text);
-                        this.i.Data.ControlPointFiles.SetString(record, "NAD", this.cboNAD.Text);
+                        this.App.Data.ControlPointFiles.SetString(record, "ProjectName", this.txtProjectName.Text);
+                        this.App.Data.ControlPointFiles.SetString(record, "Units", this.cboUnits.Text);
+                        this.App.Data.ControlPointFiles.SetString(record, "StatePlaneCode", this.cboStatePlane.Text);
+                        this.App.Data.ControlPointFiles.SetString(record, "NGVD", this.cboNGVD.Text);
+                        this.App.Data.ControlPointFiles.SetString(record, "NAD", this.cboNAD.Text);
                         str2 = "Commit New Record";
                         set.Insert(record, DbInsertOptions.PositionOnInsertedRow | DbInsertOptions.KeyValuePropagation);
                         // The new ID goes into both LoadedControlPointFileID and ActiveCTLFileID.
-                        this.LoadedControlPointFileID = this.i.Data.ControlPointFiles.GetString(set, "ID");
-                        this.i.ActiveCTLFileID = this.LoadedControlPointFileID;
+                        this.LoadedControlPointFileID = this.App.Data.ControlPointFiles.GetString(set, "ID");
+                        this.App.ActiveCTLFileID = this.LoadedControlPointFileID;
                     }
                     str2 = "Cleanup";
-                    this.i.Data.CloseAndDispose(set);
+                    this.App.Data.CloseAndDispose(set);
                 }
                 else
                 {
                     // With no result set, nothing is saved and the desktop reload below is
                     // skipped.
                     this.SetMessageBarText("ERROR Not Saved!");
-                    this.i.MainForm.PageLoading = false;
+                    this.App.MainForm.PageLoading = false;
                     return;
                 }
             }
@@ -208,7 +208,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
             {
                 try
                 {
-                    this.i.PollingLog_AddExceptionLog(exception.StackTrace, exception.Message, "ControlPointSettings", "SaveCurrentRecord", str2);
+                    this.App.PollingLog_AddExceptionLog(exception.StackTrace, exception.Message, "ControlPointSettings", "SaveCurrentRecord", str2);
                     MessageBox.Show(exception.Message);
                 }
                 catch (Exception exception2)
@@ -217,8 +217,8 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
                 }
             }
             // Runs after a save and also after a logged exception.
-            this.i.MainForm.PageLoading = false;
-            this.i.MainForm.ReloadDesktopInterfaceItem();
+            this.App.MainForm.PageLoading = false;
+            this.App.MainForm.ReloadDesktopInterfaceItem();
         }
 
         private void ClearCurrentPage()
