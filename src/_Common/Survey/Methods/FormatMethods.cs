@@ -254,7 +254,7 @@ namespace _Common.Survey.Methods
                         {
                             staInt = 0;
                         }
-                        staInt = (double)(staInt * 100);
+                        staInt = staInt * 100;
                         staRight = System.Convert.ToDouble(inVal.Substring(plusIndex + 1).ToString());
                     }
                     else
@@ -263,7 +263,7 @@ namespace _Common.Survey.Methods
                         {
                             staInt = 0;
                         }
-                        staInt = (double)(staInt * 100);
+                        staInt = staInt * 100;
                     }
                 }
                 else
@@ -393,7 +393,7 @@ namespace _Common.Survey.Methods
         {
             try
             {
-                return (double)System.Convert.ToDouble(in_value);
+                return System.Convert.ToDouble(in_value);
             }
             catch
             {
