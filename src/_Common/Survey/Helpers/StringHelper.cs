@@ -195,9 +195,9 @@ namespace _Common.Survey.Helpers
                     //extract just the name of the path
                     for (ctr = intEndName - 3; ctr >= 0; ctr--)
                     {
-                        if (strFullPath.Substring(ctr, 1).ToString() == @"\")
+                        if (strFullPath.Substring(ctr, 1) == @"\")
                         {
-                            strTruncatedPath = strFullPath.Substring(0, ctr + 1).ToString() + @"...";
+                            strTruncatedPath = strFullPath.Substring(0, ctr + 1) + @"...";
                             break;
                         }
                     }

@@ -250,16 +250,16 @@ namespace _Common.Survey.Methods
                     // A trailing "+" with nothing after it, as in "12+", gives 1200.
                     if (plusIndex < (inVal.Length - 1))
                     {
-                        if (!DoubleTryParse(inVal.Substring(0, plusIndex).ToString(), out staInt))
+                        if (!DoubleTryParse(inVal.Substring(0, plusIndex), out staInt))
                         {
                             staInt = 0;
                         }
                         staInt = staInt * 100;
-                        staRight = System.Convert.ToDouble(inVal.Substring(plusIndex + 1).ToString());
+                        staRight = System.Convert.ToDouble(inVal.Substring(plusIndex + 1));
                     }
                     else
                     {
-                        if (!DoubleTryParse(inVal.Substring(0, plusIndex).ToString(), out staInt))
+                        if (!DoubleTryParse(inVal.Substring(0, plusIndex), out staInt))
                         {
                             staInt = 0;
                         }
