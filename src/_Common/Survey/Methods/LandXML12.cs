@@ -1049,9 +1049,9 @@ namespace _Common.Survey.Methods
 
             //Add the application information
             xpath = "/LandXML/Application";
-            // Convert.ToDateTime throws on a value that is present but unparsable. A missing
-            // attribute yields DateTime.MinValue only if GetAttributeValue returns null, and it
-            // returns "" here, so a file without a timeStamp is stamped with the import time.
+            // Convert.ToDateTime throws on a value that is present but unparsable. GetAttributeValue
+            // returns "" for a missing attribute, and a file without a timeStamp is stamped with
+            // the import time.
             string timestamp_str = XmlHelper.GetAttributeValue(LandXMLDoc, xpath, "timeStamp");
             DateTime timestamp = DateTime.Now;
             if (timestamp_str != "") { timestamp = Convert.ToDateTime(timestamp_str); }
