@@ -20,7 +20,6 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 		private bool SuspendEvents = false;
 		private bool InFCB = false;
 		private string SavedChainName = "";
-		private bool LastSaveSucceeded = false;
 		private string TempList = "";
 		private string CurrentFC = "";
 		private string AliasFC_Temp = "";
@@ -740,8 +739,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 				location = "Save Call";
 				// Passing true marks the chain as no longer actively edited and clears its point
 				// prefix, which removes it from the roll-forward cycle.
-				SaveCurrentRecord(true);
-				if (!this.LastSaveSucceeded)
+				if (!SaveCurrentRecord(true))
 					return;
 
 
@@ -775,11 +773,11 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 			}
 		}
 
-		internal void SaveCurrentRecord(bool clear_active_status)
+		internal bool SaveCurrentRecord(bool clear_active_status)
 		{
 
 			string location = "Record Save Initialize";
-			this.LastSaveSucceeded = false;
+			bool saved = false;
 			try
 			{
 				// The id comes from the name in the field, which may differ from LoadedChainID;
@@ -794,7 +792,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 				{
 					txtPoint.Text = "";
 					this.MessageBarErrorMessage = "ERROR Duplicate Point Prefixes!";
-					return;
+					return false;
 				}
 
 				App.MainForm.PageLoading = true;
@@ -808,7 +806,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 					App.Data.CloseAndDispose(rec);
 					App.MainForm.PageLoading = false;
 					this.SetMessageBarText("ERROR Not Saved!");
-					return;
+					return false;
 				}
 
 				location = "Set Values.";
@@ -861,7 +859,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 				location = "Commit Changes";
 				rec.Update();
 				App.Data.CloseAndDispose(rec);
-				this.LastSaveSucceeded = true;
+				saved = true;
 
 				location = "Add Chains Name";
 
@@ -894,6 +892,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
 
 			// Runs even after a failed or aborted save so the desktop view is refreshed.
 			App.MainForm.ReloadDesktopInterfaceItem();
+			return saved;
 
 		}
 
