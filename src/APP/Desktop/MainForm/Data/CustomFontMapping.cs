@@ -31,8 +31,6 @@ namespace APP.Desktop.MainForm.Data
 
         public void SetDataGridView(DataGridView dgv)
         {
-            if (this.datagridview != null)
-                this.datagridview.CellEndEdit -= new DataGridViewCellEventHandler(datagridview_CellEndEdit);
             this.datagridview = dgv;
             this.datagridview.CellEndEdit += new DataGridViewCellEventHandler(datagridview_CellEndEdit);
             // A one-millisecond timer defers the first full styling pass until the message loop
