@@ -172,7 +172,10 @@ namespace EFB.Tests
         public void TapingSavesAShotFromTheOccupiedPoint()
         {
             SetUp();
-            Ui.Type("5NCP\rH10 0 0\rV90 0 0\rD50\rT5\r0\r9NTP\rOCP1\rBCP2\rHHD12.5\r0");
+            // A feature code on the blank page gives the feature's defaults.
+            Ui.Type("5NCP\rH10 0 0\rV90 0 0\rD50\rT5\r0\r9FIR\r");
+            Assert.Equal("P|G|1", Ui.Run(() => Text("cboGeometry") + "|" + Text("cboAttribute") + "|" + Text("cboZone")));
+            Ui.Type("NTP\rOCP1\rBCP2\rHHD12.5\r0");
             Assert.Equal("MSG> Saved", Bar());
             Assert.Equal("1|0", Rows("Setups", "Calibration_ID,InstrumentHeight").Last());
             Assert.Equal(new[] { "H|0|", "HD|90|12.5" }, Rows("ObservationReadings", "Type,HorizDeg,Distance").Skip(1));

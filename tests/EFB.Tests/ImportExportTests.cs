@@ -163,7 +163,7 @@ namespace EFB.Tests
                 Ui.Form.ImportOBS(Input("field.obs"));
                 Ui.Form.MergeCTL(Input("control.ctl"));
                 _Common.Survey.ApplicationData.ApplicationData data = Ui.App.Data;
-                Func<List<string>> book = () => Rows(data.Setups, "Point_ID", "TimeStamp", "InstrumentHeight", "Deleted")
+                Func<List<string>> book = () => Rows(data.Calibrations, "Comment").Concat(Rows(data.Setups, "Point_ID", "TimeStamp", "InstrumentHeight", "Deleted"))
                     .Concat(Rows(data.Observations, "Point_ID", "RouteName", "Deleted", "Modified"))
                     .Concat(Rows(data.Chains, "Name", "Station", "Attribute", "Zone", "FeatureCode", "ShorthandList", "ExpandedList", "Comment"))
                     .Concat(Rows(data.ControlPoints, "Point_ID", "X", "Y", "Z", "ErrX", "ErrY", "ErrZ")).ToList();

@@ -140,6 +140,13 @@ namespace EFB.Tests
                     Assert.Equal("MSG> Shot Timed Out!", Ui.Text("txtMessageBar"));
                     Ui.Type("H1 2 3\r");
                     Assert.Equal("1 2 3", Ui.Text("txtHorizontal"));
+                    // A cancelled shot ends at once: it neither times out nor reports finishing.
+                    bool finished = false;
+                    _Common.Survey.Polling.Polling shot = Ui.Run(() => new _Common.Survey.Polling.Polling(Ui.App));
+                    shot.PollingFinishedEvent += () => finished = true;
+                    Ui.Run(delegate { shot.ObservePoint("HVD"); shot.Cancel(); });
+                    Thread.Sleep(2500);
+                    Assert.Equal("|False", Ui.Run(() => shot.StatusMessage + "|" + finished));
                 }
                 finally
                 {

@@ -302,7 +302,7 @@ namespace _Common.Survey
 						// created, and its new ID becomes the active file.
 						var rec = rsCTLFile.CreateRecord();
 						Data.ControlPointFiles.SetString(rec, "ProjectName", proj_name);
-						rsCTLFile.Insert(rec, DbInsertOptions.KeepCurrentPosition);
+						rsCTLFile.Insert(rec, DbInsertOptions.PositionOnInsertedRow);
 						ActiveCTLFileID = Data.ControlPointFiles.GetString(rsCTLFile, "ID");
 					}
 					Data.CloseAndDispose(rsCTLFile);
@@ -337,7 +337,7 @@ namespace _Common.Survey
 					{
 						var rec = rsCTLFile.CreateRecord();
 						Data.ControlPointFiles.SetString(rec, "ProjectName", "Untitled");
-						rsCTLFile.Insert(rec, DbInsertOptions.KeepCurrentPosition);
+						rsCTLFile.Insert(rec, DbInsertOptions.PositionOnInsertedRow);
 						ActiveCTLFileID = Data.ControlPointFiles.GetString(rsCTLFile, "ID");
 					}
 					Data.CloseAndDispose(rsCTLFile);
@@ -483,7 +483,7 @@ namespace _Common.Survey
 						var rec = rsCPts.CreateRecord();
 						Data.ControlPoints.SetInteger(rec, "CTLFile_ID", ActiveCTLFileID);
 						Data.ControlPoints.SetInteger(rec, "Point_ID", pt_id);
-						rsCPts.Insert(rec, DbInsertOptions.KeepCurrentPosition);
+						rsCPts.Insert(rec, DbInsertOptions.PositionOnInsertedRow);
 						ActiveControlPointID = Data.ControlPoints.GetString(rsCPts, "ID");
 
 						var rsCTLFile = Data.ControlPointFiles.CreatePrimaryResultSet(ActiveCTLFileID);

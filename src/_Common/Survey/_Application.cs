@@ -487,7 +487,7 @@ namespace _Common.Survey
                         this.Data.Segments.SetString(new_record, "Units", unitstring);
                         this.Data.Segments.SetString(new_record, "Version", verstring);
                         
-                        data_row.Insert(new_record, System.Data.SqlServerCe.DbInsertOptions.KeepCurrentPosition);
+                        data_row.Insert(new_record, System.Data.SqlServerCe.DbInsertOptions.PositionOnInsertedRow);
 
                         this.ActiveSegmentID = this.Data.Segments.GetString(data_row, "ID");
                     }
@@ -583,7 +583,7 @@ namespace _Common.Survey
                     this.Data.Calibrations.SetString(new_record, "RD3", strrd3);
 
                     this.Data.Calibrations.SetBoolean(new_record, "Deleted", deletionstatus == "D");
-                    data_row.Insert(new_record, System.Data.SqlServerCe.DbInsertOptions.KeepCurrentPosition);
+                    data_row.Insert(new_record, System.Data.SqlServerCe.DbInsertOptions.PositionOnInsertedRow);
     
                     this.ActiveCalibrationID = this.Data.Calibrations.GetString(data_row, "ID");
                 }
@@ -771,7 +771,7 @@ namespace _Common.Survey
                 this.Data.Setups.SetInteger(new_record, "Point_ID", point_id);
                 this.Data.Setups.SetBoolean(new_record, "Deleted", deletionstatus == "D");
                 this.Data.Setups.SetBoolean(new_record, "Modified", deletionstatus == "M");
-                data_row.Insert(new_record, System.Data.SqlServerCe.DbInsertOptions.KeepCurrentPosition);
+                data_row.Insert(new_record, System.Data.SqlServerCe.DbInsertOptions.PositionOnInsertedRow);
 
                 this.ActiveSetupID = this.Data.Setups.GetString(data_row, "ID");
                 this.Data.CloseAndDispose(data_row);
@@ -888,7 +888,7 @@ namespace _Common.Survey
             this.Data.Remarks.SetInteger(new_record, "XRef_ID", this.Data.Setups.TableID + this.ActiveSetupID);
             this.Data.Remarks.SetDateTime(new_record, "TimeStamp", dtdatetime);
             this.Data.Remarks.SetString(new_record, "Comment", comment);
-            data_row.Insert(new_record, System.Data.SqlServerCe.DbInsertOptions.KeepCurrentPosition);
+            data_row.Insert(new_record, System.Data.SqlServerCe.DbInsertOptions.PositionOnInsertedRow);
 
             this.ActiveRemarkID = this.Data.Remarks.GetString(data_row, "ID");
             this.Data.CloseAndDispose(data_row);

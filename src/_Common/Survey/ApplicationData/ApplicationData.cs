@@ -490,7 +490,7 @@ namespace _Common.Survey.ApplicationData
             Calibrations.SetInteger(rec, "EDMppm", 99);
             Calibrations.SetInteger(rec, "StadiaFactor", 100);
             Calibrations.SetString(rec, "Comment", "DUMMY TAPE CALIBRATION TO RE-INITIALIZE COLLIMATION TO ZERO");
-            rs.Insert(rec, DbInsertOptions.KeepCurrentPosition);
+            rs.Insert(rec, DbInsertOptions.PositionOnInsertedRow);
             // TapingCalibrationID is set before the axis tests are written, since each test row
             // refers to it.
             App.TapingCalibrationID = App.Data.Calibrations.GetString(rs, "ID");

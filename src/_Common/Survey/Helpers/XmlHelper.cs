@@ -343,9 +343,8 @@ namespace _Common.Survey.Helpers
             try
             {
                 string sResult = GetAttributeValue(parentNode, xpath, attribute_name);
-                // Parsing uses the current culture, so a value like "1.5" can fail on a
-                // comma-decimal locale and give default_value.
-                result = double.Parse(sResult);
+                // Attributes hold dot-decimal numbers, so they are read in the invariant culture.
+                result = double.Parse(sResult, System.Globalization.CultureInfo.InvariantCulture);
             }
             catch { }
 

@@ -1168,7 +1168,17 @@ namespace _Common.Survey.Methods
                 string edm_acc = XmlHelper.GetAttributeValue(xnode, "./Equipment/InstrumentDetails", "edmAccuracyConstant");
                 string ppm_acc = XmlHelper.GetAttributeValue(xnode, "./Equipment/InstrumentDetails", "edmAccuracyppm");
                 string stadia_factor = XmlHelper.GetAttributeValue(xnode, "./Equipment/InstrumentDetails", "stadiaFactor");
-                string calibration_chk_comment = XmlHelper.GetInnerText(xnode, "./ControlChecks/FieldNote/EFBNotes/Comment");
+                // The control-check note is stored as the FieldNote's text (see
+                // CreateControlChecksCommentNode), so it is parsed back before its Comment is read.
+                string calibration_chk_comment = "";
+                try
+                {
+                    XmlDocument temp = new XmlDocument();
+                    temp.XmlResolver = null;
+                    temp.LoadXml(XmlHelper.GetInnerText(xnode, "./ControlChecks/FieldNote"));
+                    calibration_chk_comment = XmlHelper.GetInnerText(temp, "/EFBNotes/Comment");
+                }
+                catch { }
 
                 bool badd_checks_data = true;
                 // check and see if this is adding to the TapingCalibration
@@ -1208,6 +1218,7 @@ namespace _Common.Survey.Methods
                     App.Data.Calibrations.SetInteger(rec, "EDMError", edm_acc);
                     App.Data.Calibrations.SetInteger(rec, "EDMppm", ppm_acc);
                     App.Data.Calibrations.SetInteger(rec, "StadiaFactor", stadia_factor);
+                    App.Data.Calibrations.SetString(rec, "Comment", calibration_chk_comment);
                     rstbl.Insert(rec, DbInsertOptions.PositionOnInsertedRow);
 
                     // save the calibration ID

@@ -371,6 +371,8 @@ namespace _Common.Survey.Polling
                 }
             }
             Cancelled = true;
+            // The shot's wait ends here, so no timeout follows and no finished event is raised.
+            timer.Enabled = false;
         }
         #endregion
 

@@ -473,8 +473,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
             {
                 //First Update the Default Values with the FC
                 point_geometry = App.GetAttributeFromFeature("geometry", fc, feature_code_prefix);
-                // The DTM attribute default is always F, not read from the feature code.
-                dtm_attrib = "F";
+                dtm_attrib = App.GetAttributeFromFeature("dtm_attrib", fc, feature_code_prefix);
                 zone = App.GetAttributeFromFeature("zone", fc, feature_code_prefix);
             }
 
@@ -1089,7 +1088,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
                     App.Data.Setups.SetDouble(ScnewRec, "InstrumentHeight", 0);
 
                     error = "Commit New TapeSetup Record";
-                    Scrs.Insert(ScnewRec, DbInsertOptions.KeepCurrentPosition);
+                    Scrs.Insert(ScnewRec, DbInsertOptions.PositionOnInsertedRow);
 
                     error = "Get New TapeSetup Record ID";
                     // LoadedSetupID takes the new row's ID here, so the observations below link to
@@ -1115,7 +1114,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
                         App.Data.Observations.SetInteger(ScnewRecObs, "Point_ID", bid);
 
                         error = "Commit New Backsight Record";
-                        ScrsObs.Insert(ScnewRecObs, DbInsertOptions.KeepCurrentPosition);
+                        ScrsObs.Insert(ScnewRecObs, DbInsertOptions.PositionOnInsertedRow);
 
                         error = "Get New Backsight Record ID";
                         string backsight_id = App.Data.Observations.GetString(ScrsObs, "ID");
@@ -1177,7 +1176,7 @@ namespace _Common.Survey.PELTELIN.MainForm.MobileControls
                         App.Data.Observations.SetInteger(ScnewRecObs, "Point_ID", point_id);
 
                         error = "Commit New Foresight Observation Record";
-                        ScrsObs.Insert(ScnewRecObs, DbInsertOptions.KeepCurrentPosition);
+                        ScrsObs.Insert(ScnewRecObs, DbInsertOptions.PositionOnInsertedRow);
 
                         error = "Get New Foresight Observation ID";
                         string observation_id = App.Data.Observations.GetString(ScrsObs, "ID");
